@@ -1,0 +1,271 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using CrusaderBlade.CBModule.CBData;
+using CrusaderBlade.CBModule.CBData.CBWarriorTable;
+using CrusaderBlade.CBModule.CBTransfer;
+using TaleWorlds.Core;
+using TaleWorlds.Library;
+using TaleWorlds.Localization;
+using TaleWorlds.MountAndBlade;
+using TaleWorlds.MountAndBlade.CustomBattle;
+using TaleWorlds.MountAndBlade.Missions.Handlers;
+using TaleWorlds.MountAndBlade.MissionSpawnHandlers;
+using TaleWorlds.MountAndBlade.Source.Missions;
+using TaleWorlds.MountAndBlade.Source.Missions.Handlers;
+using TaleWorlds.MountAndBlade.Source.Missions.Handlers.Logic;
+
+namespace CrusaderBlade.CBModule
+{
+    [MissionManager]
+    internal static class CBMissonManager
+    {
+        public static CustomBattleMenuVM customBattleMenuVM;
+        public static BattleTable battleTable;
+        public static Random randomKill;
+
+        #region MainCB
+
+        #region StartBattle
+        /// <summary>
+        /// Entry point for a field battle, reached from the patched start button once the custom
+        /// battle menu has been captured.
+        /// </summary>
+        internal static void CBMissonManagerStart()
+        {
+            battleTable = new BattleTable();
+
+            string mapId;
+            // The map list is read through reflection on a compiler-generated backing field, so
+            // renaming that property in the game library breaks this lookup with a null reference.
+            mapId = GetMapId((List<CustomBattle.SelectionItem.MapItemVM>)customBattleMenuVM.MapSelectionGroup.GetType().GetField("<_battleMaps>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(customBattleMenuVM.MapSelectionGroup));
+
+            string attackSName = "Attack";
+            // TypeArmy 3 marks the commander entry; if several match, the last one wins, and with
+            // none the side keeps the default name.
+            foreach (CBWarriorTableSt item in battleTable.battleTableData.AttackWarriors.list)
+            {
+                if (item.ResultTable.TypeArmy == 3)
+                {
+                    attackSName = item.Name;
+                }
+            }
+
+            string defendSName = "Defend";
+            foreach (CBWarriorTableSt item in battleTable.battleTableData.DefendWarriors.list)
+            {
+                if (item.ResultTable.TypeArmy == 3)
+                {
+                    defendSName = item.Name;
+                }
+            }
+
+            BasicCultureObject AttackCulture;
+            BasicCultureObject DefendCulture;
+            AttackCulture = battleTable.battleTableData.AttackCulture;
+            DefendCulture = battleTable.battleTableData.DefendCulture;
+            // The localization key is prefixed to the name, so the displayed text comes from the
+            // key's entry or falls back to the appended name.
+            CustomBattleCombatant attacker = new CustomBattleCombatant(new TextObject("{=sSqSTe5q}" + attackSName, null), AttackCulture, Banner.CreateRandomBanner());
+            CustomBattleCombatant defender = new CustomBattleCombatant(new TextObject("{=sSqSTe5d}" + defendSName, null), DefendCulture, Banner.CreateRandomBanner());
+            attacker.Side = BattleSideEnum.Attacker;
+            defender.Side = BattleSideEnum.Defender;
+
+            BasicCharacterObject AtlStr = null;
+            BasicCharacterObject DefStr = null;
+
+            // Every entry is added at its current count, including the commander entry itself.
+            foreach (CBWarriorTableSt item in battleTable.battleTableData.AttackWarriors.list)
+            {
+                attacker.AddCharacter(item.CharacterObject, item.MbCount.CurrentCount);
+                if (item.ResultTable.TypeArmy == 3)
+                {
+                    AtlStr = item.CharacterObject;
+                }
+            }
+
+            foreach (CBWarriorTableSt item in battleTable.battleTableData.DefendWarriors.list)
+            {
+                defender.AddCharacter(item.CharacterObject, item.MbCount.CurrentCount);
+                if (item.ResultTable.TypeArmy == 3)
+                {
+                    DefStr = item.CharacterObject;
+                }
+            }
+
+            BasicCharacterObject playerCharacter;
+            CustomBattleCombatant playerParty;
+            BasicCharacterObject enemyCharacter;
+            CustomBattleCombatant enemyParty;
+
+            // AtlStr or DefStr stays null when a side has no TypeArmy 3 entry, and the mission
+            // setup later calls GetName on both characters.
+            if (battleTable.battleTableData.IsPlayerAttacker)
+            {
+                playerCharacter = AtlStr;
+                playerParty = attacker;
+                enemyCharacter = DefStr;
+                enemyParty = defender;
+            }
+            else
+            {
+                playerCharacter = DefStr;
+                playerParty = defender;
+                enemyCharacter = AtlStr;
+                enemyParty = attacker;
+            }
+
+            Game.Current.PlayerTroop = playerCharacter;
+
+            // Fixed to setting index 6 regardless of the maxBattleSize passed to the starter.
+            BannerlordConfig.BattleSize = 6;
+
+            randomKill = new Random();
+
+            // Always opened with the player as general and morning time of day 6.0.
+            OpenCrusaderBladeMission(mapId, playerCharacter, playerParty, enemyCharacter, enemyParty, true, "", 6.0f);
+        }
+
+        internal static void CBSiegeManagerStart()
+        {
+        }
+
+        /// <summary>
+        /// Looks up the province's terrain line in the strategy game's data and maps it to a battle
+        /// map; falls back to a random map from the menu's list.
+        /// </summary>
+        private static string GetMapId(List<CustomBattle.SelectionItem.MapItemVM> maps)
+        {
+            string mapId = "";
+            // Relative to the strategy game's executable folder, so Starter.ck3ExePath must be set
+            // first.
+            string mapPath = @"..\game\common\province_terrain\00_province_terrain.txt";
+
+            string line;
+            StreamReader file = new StreamReader(Path.Combine(Path.GetDirectoryName(Starter.ck3ExePath), mapPath));
+            while ((line = file.ReadLine()) != null)
+            {
+                // Substring match: province 12 also matches a line for 112, so the first such line
+                // in the file wins.
+                if (line.Contains(battleTable.battleTableData.ProvinceID + "="))
+                {
+                    // Keeps everything after the first '=', for example "12=forest" gives
+                    // "forest".
+                    mapId = line.Remove(0, line.IndexOf("=") + 1);
+                    break;
+                }
+            }
+            file.Close();
+
+            Random random = new Random();
+
+            // Checks run in order, so a value containing both "hills" and "forest" is treated as
+            // hills; anything unmatched becomes plain.
+            if (mapId.Contains("mountains") || mapId.Contains("hills"))
+            {
+                mapId = CKTerrainToMB.Hills[random.Next(0, CKTerrainToMB.Hills.Count)];
+            }
+            else if (mapId.Contains("forest") || mapId.Contains("taiga") || mapId.Contains("jungle"))
+            {
+                mapId = CKTerrainToMB.Forest[random.Next(0, CKTerrainToMB.Forest.Count)];
+            }
+            else if (mapId.Contains("wetlands") || mapId.Contains("flood"))
+            {
+                mapId = CKTerrainToMB.Wetlands[random.Next(0, CKTerrainToMB.Wetlands.Count)];
+            }
+            else if (mapId.Contains("desert") || mapId.Contains("oasis"))
+            {
+                mapId = CKTerrainToMB.Desert[random.Next(0, CKTerrainToMB.Desert.Count)];
+            }
+            else
+            {
+                mapId = CKTerrainToMB.Plain[random.Next(0, CKTerrainToMB.Plain.Count)];
+            }
+
+            bool hasMap = false;
+            foreach (CustomBattle.SelectionItem.MapItemVM item in maps)
+            {
+                if (mapId == item.MapId)
+                {
+                    hasMap = true;
+                    break;
+                }
+            }
+            // A terrain map missing from the menu's list is replaced; an empty list makes Next(0,
+            // 0) return 0 and maps[0] throws.
+            if (!hasMap)
+            {
+                int randomMap = random.Next(0, maps.Count);
+                mapId = maps[randomMap].MapId;
+            }
+
+            return mapId;
+        }
+        #endregion StartBattle
+
+        #region MissionHandler
+
+        /// <summary>
+        /// Builds a custom battle mission; the supplier array is indexed by BattleSideEnum value,
+        /// so both parties must be on different sides or one supplier overwrites the other.
+        /// </summary>
+        [MissionMethod]
+        public static Mission OpenCrusaderBladeMission(string scene, BasicCharacterObject playerCharacter, CustomBattleCombatant playerParty, BasicCharacterObject enemyCharacter, CustomBattleCombatant enemyParty, bool isPlayerGeneral, string sceneLevels = "", float timeOfDay = 6.0f)
+        {
+            BattleSideEnum playerSide = playerParty.Side;
+            bool isPlayerAttacker = playerSide == BattleSideEnum.Attacker;
+            IMissionTroopSupplier[] troopSuppliers = new IMissionTroopSupplier[2];
+            CustomBattleTroopSupplier playerSupplier = new CustomBattleTroopSupplier(playerParty, true);
+            troopSuppliers[(int)playerParty.Side] = playerSupplier;
+            CustomBattleTroopSupplier enemySupplier = new CustomBattleTroopSupplier(enemyParty, false);
+            troopSuppliers[(int)enemyParty.Side] = enemySupplier;
+            // As sergeant the player is put in charge of only their own character's formation
+            // through the role controller below.
+            bool isPlayerSergeant = !isPlayerGeneral;
+
+            return MissionState.OpenNew("CustomBattle", new MissionInitializerRecord(scene)
+            {
+                DoNotUseLoadingScreen = false,
+                PlayingInCampaignMode = false,
+                AtmosphereOnCampaign = new AtmosphereInfo()
+                {
+                    AtmosphereName = "TOD_06_00_SemiCloudy",
+                    TimeInfo = new TimeInformation()
+                    {
+                        Season = 1
+                    }
+                },
+                SceneLevels = sceneLevels,
+                TimeOfDay = timeOfDay
+            }, (InitializeMissionBehaviorsDelegate)(missionController => (IEnumerable<MissionBehavior>)new MissionBehavior[]{
+                (MissionBehavior) new MissionAgentSpawnLogic(troopSuppliers, playerSide, false),
+                (MissionBehavior) new CustomBattleAgentLogic(),
+                (MissionBehavior) new CustomBattleMissionSpawnHandler(isPlayerAttacker ? enemyParty : playerParty, isPlayerAttacker ? playerParty : enemyParty),
+                (MissionBehavior) new MissionOptionsComponent(),
+                (MissionBehavior) new BattleEndLogic(),
+                (MissionBehavior) new MissionCombatantsLogic((IEnumerable<IBattleCombatant>) null, (IBattleCombatant) playerParty,isPlayerAttacker ? (IBattleCombatant) enemyParty : (IBattleCombatant) playerParty, isPlayerAttacker ? (IBattleCombatant) playerParty : (IBattleCombatant) enemyParty, Mission.MissionTeamAITypeEnum.FieldBattle, isPlayerSergeant),
+                (MissionBehavior) new BattleObserverMissionLogic(),
+                (MissionBehavior) new AgentHumanAILogic(),
+                (MissionBehavior) new AgentVictoryLogic(),
+                (MissionBehavior) new MissionAgentPanicHandler(),
+                (MissionBehavior) new BattleMissionAgentInteractionLogic(),
+                (MissionBehavior) new AgentMoraleInteractionLogic(),
+                (MissionBehavior) new AssignPlayerRoleInTeamMissionController(true, false, false, isPlayerSergeant ? Enumerable.ToList<string>(Enumerable.Repeat<string>(playerCharacter.StringId, 1)) : new List<string>(), FormationClass.NumberOfRegularFormations),
+                (MissionBehavior) new CreateBodyguardMissionBehavior(isPlayerAttacker ? playerCharacter.GetName() : enemyCharacter.GetName(),isPlayerAttacker ? enemyCharacter.GetName() : playerCharacter.GetName(), (TextObject) null, (TextObject) null, true),
+                (MissionBehavior) new EquipmentControllerLeaveLogic(),
+                (MissionBehavior) new MissionHardBorderPlacer(),
+                (MissionBehavior) new MissionBoundaryPlacer(),
+                (MissionBehavior) new MissionBoundaryCrossingHandler(),
+                (MissionBehavior) new HighlightsController(),
+                (MissionBehavior) new BattleHighlightsController(),
+                (MissionBehavior) new DeploymentMissionController(isPlayerAttacker),
+                (MissionBehavior) new BattleDeploymentHandler(isPlayerAttacker)
+            }), true, true);
+        }
+
+        #endregion MissionHandler
+        #endregion MainCB
+    }
+}
