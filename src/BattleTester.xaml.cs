@@ -1,4 +1,5 @@
 using CrusaderBlade.CBModule;
+using CBData = CrusaderBlade.CBModule.CBData;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -273,7 +274,7 @@ namespace CrusaderBlade
 
 
 
-            CBData.BattleTable bTD = new CBData.BattleTable();
+            bTD = new CBData.BattleTable();
 
 
             var BTData = new BT { Param = "AttackKingId", Value = bTD.battleTableData.AttackKingId.ToString() };
@@ -461,9 +462,14 @@ namespace CrusaderBlade
             defendData.AddChild(dataGrid2);
         }
 
+        /// <summary>
+        /// The battle that GetData read last, written back by SetData.
+        /// </summary>
+        private CBData.BattleTable bTD;
+
         private void SetData(object sender, RoutedEventArgs e)
         {
-
+            bTD.WriteBattleData();
         }
 
         

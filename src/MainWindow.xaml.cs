@@ -50,9 +50,9 @@ namespace CrusaderBlade
         internal static int bbOffset = 218;
         internal static int sbOffset = 218;
 
-        TextBox ck3TextBox, mb2TextBox;
-        ComboBox languageBox;
-        Slider maxBattleSizeSlider;
+        internal TextBox ck3TextBox, mb2TextBox;
+        internal ComboBox languageBox;
+        internal Slider maxBattleSizeSlider;
         System.Windows.Controls.Primitives.ToggleButton useSteamCkLauncher, useMbLauncher;
         ComboBox dyingChance;
         public MainWindow()
@@ -372,6 +372,7 @@ namespace CrusaderBlade
         {
             if (battleButton != null)
             {
+                battleButton.Top = (int)starterDomain.GetData("bbOffset");
                 battleButton.Visibility = Visibility.Visible;
             }
         }
@@ -394,6 +395,7 @@ namespace CrusaderBlade
         {
             if (siegeButton != null)
             {
+                siegeButton.Top = (int)starterDomain.GetData("sbOffset");
                 siegeButton.Visibility = Visibility.Visible;
             }
         }

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using CrusaderBlade.CBModule.CBData;
-using CrusaderBlade.CBModule.CBData.CBWarriorTable;
+using static CrusaderBlade.CBModule.CBData.CBWarriorTable;
 using CrusaderBlade.CBModule.CBTransfer;
 using TaleWorlds.Core;
 using TaleWorlds.Library;
@@ -33,14 +33,14 @@ namespace CrusaderBlade.CBModule
         /// Entry point for a field battle, reached from the patched start button once the custom
         /// battle menu has been captured.
         /// </summary>
-        internal static void CBMissonManagerStart()
+        internal static void CBMissonManagerStart(string maps = "_battleMaps")
         {
             battleTable = new BattleTable();
 
             string mapId;
             // The map list is read through reflection on a compiler-generated backing field, so
             // renaming that property in the game library breaks this lookup with a null reference.
-            mapId = GetMapId((List<CustomBattle.SelectionItem.MapItemVM>)customBattleMenuVM.MapSelectionGroup.GetType().GetField("<_battleMaps>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(customBattleMenuVM.MapSelectionGroup));
+            mapId = GetMapId((List<CustomBattle.SelectionItem.MapItemVM>)customBattleMenuVM.MapSelectionGroup.GetType().GetField("<" + maps + ">k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(customBattleMenuVM.MapSelectionGroup));
 
             string attackSName = "Attack";
             // TypeArmy 3 marks the commander entry; if several match, the last one wins, and with
@@ -128,8 +128,12 @@ namespace CrusaderBlade.CBModule
             OpenCrusaderBladeMission(mapId, playerCharacter, playerParty, enemyCharacter, enemyParty, true, "", 6.0f);
         }
 
+        /// <summary>
+        /// A siege is the same battle on one of the menu's siege scenes.
+        /// </summary>
         internal static void CBSiegeManagerStart()
         {
+            CBMissonManagerStart("_siegeMaps");
         }
 
         /// <summary>

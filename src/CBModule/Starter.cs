@@ -7,6 +7,7 @@ using TaleWorlds.MountAndBlade.Launcher;
 using ManagedStarter;
 using HarmonyLib;
 using CrusaderBlade.CBModule.CBPatch;
+using Patch = CrusaderBlade.CBModule.CBPatch.Patch;
 
 namespace CrusaderBlade.CBModule
 {

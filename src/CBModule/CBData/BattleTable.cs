@@ -484,7 +484,7 @@ namespace CrusaderBlade.CBModule.CBData
         /// Reads a 4-byte id at +0x18, the name at +0x20, a one-byte prowess at +0x8B (0-255), and
         /// a 4-byte culture value at +0x78 that ChampionTable.GetBasicCulture resolves.
         /// </summary>
-        private ChampionTable.ChampionTableSt GetChampion(ulong adress)
+        internal static ChampionTable.ChampionTableSt GetChampion(ulong adress)
         {
             ChampionTable.ChampionTableSt champion = new ChampionTable.ChampionTableSt()
             {

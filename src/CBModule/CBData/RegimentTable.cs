@@ -1,5 +1,3 @@
-using CrusaderBlade.CBModule.CBManager;
-using CrusaderBlade.CBModule.CBUtils;
 using System.Collections.Generic;
 
 namespace CrusaderBlade.CBModule.CBData
@@ -28,24 +26,24 @@ namespace CrusaderBlade.CBModule.CBData
                 // Populate struct RegimentTableSt with data from the regiment entry
                 RegimentTableSt tRegimentTableSt = new RegimentTableSt
                 {
-                    Id = (uint)NativeMethods.WriteReadMem(CBDataManager.ckProcID, adress + 8 + index, 0, false, 4),
-                    InitialCount = (int)NativeMethods.WriteReadMem(CBDataManager.ckProcID, adress + 12 + index, 0, false, 4),
-                    CurrentCount = (int)NativeMethods.WriteReadMem(CBDataManager.ckProcID, adress + 16 + index, 0, false, 4),
-                    SoftCasualties = (int)NativeMethods.WriteReadMem(CBDataManager.ckProcID, adress + 20 + index, 0, false, 4),
-                    IsMen = (uint)NativeMethods.WriteReadMem(CBDataManager.ckProcID, adress + 32 + index, 0, false, 4),
-                    Damage = (uint)NativeMethods.WriteReadMem(CBDataManager.ckProcID, adress + 40 + index, 0, false, 4),
-                    Stamina = (uint)NativeMethods.WriteReadMem(CBDataManager.ckProcID, adress + 44 + index, 0, false, 4),
-                    Pursuit = (uint)NativeMethods.WriteReadMem(CBDataManager.ckProcID, adress + 48 + index, 0, false, 4),
-                    Stealth = (uint)NativeMethods.WriteReadMem(CBDataManager.ckProcID, adress + 52 + index, 0, false, 4),
+                    Id = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, adress + 8 + index, 0, false, 4),
+                    InitialCount = (int)NativeMethods.WriteReadMem(CBManager.ckProcID, adress + 12 + index, 0, false, 4),
+                    CurrentCount = (int)NativeMethods.WriteReadMem(CBManager.ckProcID, adress + 16 + index, 0, false, 4),
+                    SoftCasualties = (int)NativeMethods.WriteReadMem(CBManager.ckProcID, adress + 20 + index, 0, false, 4),
+                    IsMen = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, adress + 32 + index, 0, false, 4),
+                    Damage = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, adress + 40 + index, 0, false, 4),
+                    Stamina = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, adress + 44 + index, 0, false, 4),
+                    Pursuit = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, adress + 48 + index, 0, false, 4),
+                    Stealth = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, adress + 52 + index, 0, false, 4),
                 };
                 // If no slot matches, this is 0, and the two reads below then use 0 as their base
                 // address.
-                tRegimentTableSt.RegimentAdressInAllTable = GetRegimentAdress(tRegimentTableSt.Id, CBDataManager.BattleTable.allRegimentTableAddress);
+                tRegimentTableSt.RegimentAdressInAllTable = GetRegimentAdress(tRegimentTableSt.Id, BattleTable.allRegimentTableAddress);
                 // The type is reached through a pointer stored 24 bytes into the regiment object;
                 // the type id sits 16 bytes into the object it points to.
-                ulong tRegimentTypeAdress = NativeMethods.WriteReadMem(CBDataManager.ckProcID, tRegimentTableSt.RegimentAdressInAllTable + 24, 0, false, 8);
-                tRegimentTableSt.TypeId = (uint)NativeMethods.WriteReadMem(CBDataManager.ckProcID, tRegimentTypeAdress + 16, 0, false, 4);
-                tRegimentTableSt.ChampionId = (uint)NativeMethods.WriteReadMem(CBDataManager.ckProcID, tRegimentTableSt.RegimentAdressInAllTable + 152, 0, false, 4);
+                ulong tRegimentTypeAdress = NativeMethods.WriteReadMem(CBManager.ckProcID, tRegimentTableSt.RegimentAdressInAllTable + 24, 0, false, 8);
+                tRegimentTableSt.TypeId = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, tRegimentTypeAdress + 16, 0, false, 4);
+                tRegimentTableSt.ChampionId = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, tRegimentTableSt.RegimentAdressInAllTable + 152, 0, false, 4);
 
                 // This is the start of the entry, 8 bytes before the Id field.
                 tRegimentTableSt.MemAdress = adress + index;
@@ -64,8 +62,8 @@ namespace CrusaderBlade.CBModule.CBData
             ulong rAdress = 0;
             for (uint i = 0; i < 0x10000 - 0x08; i += 0x10)
             {
-                ulong adr = NativeMethods.WriteReadMem(CBDataManager.ckProcID, allRegimentTableAddr + 8 + i, 0, false, 8);
-                uint id = (uint)NativeMethods.WriteReadMem(CBDataManager.ckProcID, adr + 16, 0, false, 4);
+                ulong adr = NativeMethods.WriteReadMem(CBManager.ckProcID, allRegimentTableAddr + 8 + i, 0, false, 8);
+                uint id = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, adr + 16, 0, false, 4);
                 if (id == regimentId)
                 {
                     rAdress = adr;

@@ -1,5 +1,3 @@
-using CrusaderBlade.CBModule.CBManager;
-using CrusaderBlade.CBModule.CBMenuHandle;
 using HarmonyLib;
 using System.Linq;
 using System.Linq.Expressions;
@@ -15,7 +13,7 @@ using TaleWorlds.MountAndBlade.GauntletUI;
 using TaleWorlds.MountAndBlade.View;
 using TaleWorlds.MountAndBlade.View.Screen;
 using TaleWorlds.MountAndBlade.ViewModelCollection;
-using static CrusaderBlade.CBModule.CBManager.CBDataManager;
+using Module = TaleWorlds.MountAndBlade.Module;
 
 namespace CrusaderBlade.CBModule.CBPatch
 {
@@ -92,7 +90,7 @@ namespace CrusaderBlade.CBModule.CBPatch
             // already been applied.
             _originaMethodSAS = AccessTools.Method(typeof(CustomBattleMenuVM), "ExecuteStart");
             _newMethodSAS = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrCustomBattleMenuVM.CrExecuteStart()));
-            harmony.Patch(_originaMethodSAS, postfix: _newMethodSAS);
+            harmony.Patch(_originaMethodSAS, prefix: _newMethodSAS);
 
             // add patch to CloseLoadingScreen
             var _originaMethodCLS = AccessTools.Method(typeof(LoadingWindowManager), "TaleWorlds.Engine.ILoadingWindowManager.DisableLoadingWindow");
@@ -112,7 +110,7 @@ namespace CrusaderBlade.CBModule.CBPatch
             // add patch to EscapeMenuItemVM ExecuteAction
             _originaMethodSAS = AccessTools.Method(typeof(EscapeMenuItemVM), "ExecuteAction");
             _newMethodSAS = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrEscapeMenuItemVM.CrExecuteAction(default(EscapeMenuItemVM))));
-            harmony.Patch(_originaMethodSAS, postfix: _newMethodSAS);
+            harmony.Patch(_originaMethodSAS, prefix: _newMethodSAS);
 
             // add patch to Mission to capture EndMissionInternal events
             _originaMethodSAS = AccessTools.Method(typeof(Mission), "EndMissionInternal");
@@ -126,7 +124,7 @@ namespace CrusaderBlade.CBModule.CBPatch
             AgentState agentState = 0;
             _originaMethodSAS = AccessTools.Method(typeof(Mission), "OnAgentRemoved");
             _newMethodSAS = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrMission.CrOnAgentRemoved(default(Agent), default(Agent), ref agentState, killingBlow)));
-            harmony.Patch(_originaMethodSAS, postfix: _newMethodSAS);
+            harmony.Patch(_originaMethodSAS, prefix: _newMethodSAS);
 
 
             // add patch to ScreenManager Update

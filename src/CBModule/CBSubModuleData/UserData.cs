@@ -25,6 +25,12 @@ namespace CrusaderBlade.CBModule.CBSubModuleData
         public UserModData GetUserModData(bool isMultiplayer, string id) => (isMultiplayer ? MultiplayerData : SingleplayerData).ModDatas.Find(x => x.Id == id);
     }
 
+    public enum GameType
+    {
+        Singleplayer,
+        Multiplayer
+    }
+
     public class UserGameTypeData
     {
         public List<UserModData> ModDatas { get; set; }

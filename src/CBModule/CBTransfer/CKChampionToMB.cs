@@ -1,6 +1,3 @@
-using CrusaderBlade.CBModule.CBManager;
-using static CrusaderBlade.CBModule.CBManager.CBDataManager;
-
 namespace CrusaderBlade.CBModule.CBTransfer
 {
     /// <summary>

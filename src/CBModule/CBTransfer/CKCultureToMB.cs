@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using static CrusaderBlade.CBModule.CBManager.CBDataManager;
 
 namespace CrusaderBlade.CBModule.CBTransfer
 {

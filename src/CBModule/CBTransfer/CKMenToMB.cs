@@ -1,5 +1,3 @@
-using static CrusaderBlade.CBModule.CBManager.CBDataManager;
-
 namespace CrusaderBlade.CBModule.CBTransfer
 {
     internal class CKMenToMB

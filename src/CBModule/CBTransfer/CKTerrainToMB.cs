@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using static CrusaderBlade.CBModule.CBManager.CBDataManager;
 
 namespace CrusaderBlade.CBModule.CBTransfer
 {
