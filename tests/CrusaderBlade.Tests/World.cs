@@ -193,6 +193,9 @@ namespace CrusaderBlade.Tests
             PutRegiment(1, AttackLevy + 56, 12, 50000, 0);
             PutRegiment(2, AttackMens, 13, 30000, 0x100600);
             PutRegiment(3, DefendLevy, 14, 60000, 0);
+            // Men-at-arms of another type, which the pikemen's entry does not count
+            Put(0x100690, 8);
+            PutRegiment(4, AttackMens + 56, 15, 20000, 0x100680);
 
             Put(0x100730, AttackResults, 8);
             Put(0x10073C, 3);
@@ -211,7 +214,7 @@ namespace CrusaderBlade.Tests
             Put(b + 0x68, AttackLevy, 8);
             Put(b + 0x74, 2);
             Put(b + 0x80, AttackMens, 8);
-            Put(b + 0x8C, 1);
+            Put(b + 0x8C, 2);
             Put(b + 0xF0, 0x100700, 8);
             Put(b + 0x180, 200);
             Put(b + 0x184, 200);
