@@ -29,7 +29,6 @@
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
-#include <time.h>
 #include <unistd.h>
 
 /* ---- Simulated game memory ---------------------------------------------- */
@@ -156,62 +155,19 @@ static void each_process(const char *want, int (*fn)(long, void *), void *ctx)
     closedir(d);
 }
 
-/* Gone or a zombie: either way no longer running. */
-static int has_ended(long pid)
+static int kill_one(long pid, void *except)
 {
-    char path[64], buf[512];
-    const char *p;
-    size_t n;
-    FILE *f;
-
-    snprintf(path, sizeof path, "/proc/%ld/stat", pid);
-    f = fopen(path, "r");
-    if (!f)
-        return 1;
-    n = fread(buf, 1, sizeof buf - 1, f);
-    fclose(f);
-    buf[n] = '\0';
-    p = strrchr(buf, ')');    /* state follows the command name in parens */
-    return !p || p[1] == '\0' || p[2] == 'Z' || p[2] == 'X';
-}
-
-#define MAX_KILLED 256
-
-struct kill_ctx {
-    long except;
-    long killed[MAX_KILLED];
-    int count;
-};
-
-static int kill_one(long pid, void *ctx)
-{
-    struct kill_ctx *k = ctx;
-    if (pid == (long)getpid() || pid == k->except)
-        return 1;
-    if (kill((pid_t)pid, SIGKILL) == 0 && k->count < MAX_KILLED)
-        k->killed[k->count++] = pid;
+    if (pid != (long)getpid() && pid != *(long *)except)
+        kill((pid_t)pid, SIGKILL);
     return 1;
 }
 
 /* ck3 true: end every ck3.exe. False: end every other CrusaderBlade.exe but
- * `except`. Waits up to about two seconds for the killed processes to end. */
+ * `except`. */
 void KillAllProcess(int ck3, uint32_t except)
 {
-    struct kill_ctx k;
-    struct timespec step = { 0, 20 * 1000 * 1000 };
-    int tries, i;
-
-    k.except = (long)except;
-    k.count = 0;
-    each_process(ck3 ? "ck3.exe" : "CrusaderBlade.exe", kill_one, &k);
-
-    for (tries = 0; tries < 100; tries++) {
-        for (i = 0; i < k.count && has_ended(k.killed[i]); i++)
-            ;
-        if (i == k.count)
-            return;
-        nanosleep(&step, NULL);
-    }
+    long keep = (long)except;
+    each_process(ck3 ? "ck3.exe" : "CrusaderBlade.exe", kill_one, &keep);
 }
 
 static int found_one(long pid, void *ctx)
@@ -241,66 +197,29 @@ static char *trim(char *s)
     return s;
 }
 
-static const char *arm_vendor(long id)
-{
-    switch (id) {
-    case 0x41: return "ARM";
-    case 0x42: return "Broadcom";
-    case 0x43: return "Cavium";
-    case 0x46: return "Fujitsu";
-    case 0x48: return "HiSilicon";
-    case 0x4e: return "NVIDIA";
-    case 0x51: return "Qualcomm";
-    case 0x61: return "Apple";
-    case 0xc0: return "Ampere";
-    default:   return NULL;
-    }
-}
-
-/* The first "model name" of /proc/cpuinfo; on Arm, where there may be none,
- * "Hardware" or a name made from "CPU implementer"/"CPU part"; else "unknown". */
+/* The first "model name" of /proc/cpuinfo, else its "Hardware" (as on some Arm
+ * machines), else "unknown". */
 const char *GetCpuName(void)
 {
     static char name[256];
-    char line[512], hardware[256] = "", implementer[64] = "", part[64] = "";
+    char line[512];
     FILE *f = fopen("/proc/cpuinfo", "r");
 
     strcpy(name, "unknown");
-    if (!f)
-        return name;
-    while (fgets(line, sizeof line, f)) {
-        char *colon = strchr(line, ':'), *key, *value;
+    while (f && fgets(line, sizeof line, f)) {
+        char *colon = strchr(line, ':'), *key;
         if (!colon)
             continue;
         *colon = '\0';
         key = trim(line);
-        value = trim(colon + 1);
-        if (*value == '\0')
-            continue;
-        if (strcmp(key, "model name") == 0) {
-            snprintf(name, sizeof name, "%s", value);
-            fclose(f);
-            return name;
+        if (strcmp(key, "model name") == 0 || strcmp(key, "Hardware") == 0) {
+            snprintf(name, sizeof name, "%s", trim(colon + 1));
+            if (strcmp(key, "model name") == 0)
+                break;
         }
-        if (strcmp(key, "Hardware") == 0 && !*hardware)
-            snprintf(hardware, sizeof hardware, "%s", value);
-        else if (strcmp(key, "CPU implementer") == 0 && !*implementer)
-            snprintf(implementer, sizeof implementer, "%s", value);
-        else if (strcmp(key, "CPU part") == 0 && !*part)
-            snprintf(part, sizeof part, "%s", value);
     }
-    fclose(f);
-
-    if (*hardware) {
-        snprintf(name, sizeof name, "%s", hardware);
-    } else if (*implementer) {
-        const char *vendor = arm_vendor(strtol(implementer, NULL, 0));
-        if (vendor)
-            snprintf(name, sizeof name, "%s CPU%s%s", vendor, *part ? " part " : "", part);
-        else
-            snprintf(name, sizeof name, "CPU implementer %s%s%s", implementer,
-                     *part ? " part " : "", part);
-    }
+    if (f)
+        fclose(f);
     return name;
 }
 
@@ -311,16 +230,10 @@ int GetRamSize(void)
     unsigned long long kb = 0;
     FILE *f = fopen("/proc/meminfo", "r");
 
-    if (f) {
-        while (fgets(line, sizeof line, f))
-            if (sscanf(line, "MemTotal: %llu", &kb) == 1)
-                break;
+    while (f && fgets(line, sizeof line, f))
+        if (sscanf(line, "MemTotal: %llu", &kb) == 1)
+            break;
+    if (f)
         fclose(f);
-    }
-    if (kb == 0) {
-        long pages = sysconf(_SC_PHYS_PAGES), page = sysconf(_SC_PAGESIZE);
-        if (pages > 0 && page > 0)
-            kb = (unsigned long long)pages * (unsigned long long)page / 1024;
-    }
     return (int)(kb / 1024);
 }

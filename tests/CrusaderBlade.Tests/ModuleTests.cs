@@ -65,6 +65,7 @@ namespace CrusaderBlade.Tests
             Assert.Equal(new[] { 3, 4, 12 }, attacker.Combatant.Characters.Select(c => c.Level));
             Assert.Equal(new[] { 20, 8 }, defender.Combatant.Characters.Skip(1).Select(c => c.Level));
             Assert.True(attacker.Combatant.Characters[2].IsHero);
+            Assert.Equal(200, attacker.Combatant.Characters[2].GetSkillValue(Game.Current.ObjectManager.GetObject<SkillObject>("Tactics")));
             Assert.Same(attacker.Combatant.Characters[2], Game.Current.PlayerTroop);
         }
 

@@ -12,12 +12,6 @@ namespace TaleWorlds.MountAndBlade.MissionSpawnHandlers
     {
         public CustomBattleMissionSpawnHandler(CustomBattleCombatant defenderParty, CustomBattleCombatant attackerParty)
         {
-            DefenderParty = defenderParty;
-            AttackerParty = attackerParty;
         }
-
-        public CustomBattleCombatant DefenderParty { get; }
-
-        public CustomBattleCombatant AttackerParty { get; }
     }
 }

@@ -1,10 +1,6 @@
 // Stand-in for the tactical game (Bannerlord)'s executable, whose assembly is ManagedStarter,
 // written from this project's callers; it is not the game.
 
-using System.Threading;
-using TaleWorlds.Engine.Screens;
-using TaleWorlds.MountAndBlade;
-
 namespace ManagedStarter
 {
     /// <summary>
@@ -18,13 +14,8 @@ namespace ManagedStarter
         public static void Main(string[] args)
         {
             Args = args;
-            Module.CurrentModule = new Module();
-            Module.CurrentModule.Initialize();
-            while (true)
-            {
-                ScreenManager.Update();
-                Thread.Sleep(16);
-            }
+            // The game runs the same way whether its launcher or this starts it.
+            TaleWorlds.MountAndBlade.Launcher.Program.Main(args);
         }
     }
 

@@ -29,16 +29,7 @@ namespace TaleWorlds.MountAndBlade
     {
         public MissionCombatantsLogic(IEnumerable<IBattleCombatant> battleCombatants, IBattleCombatant playerBattleCombatant, IBattleCombatant defenderLeaderBattleCombatant, IBattleCombatant attackerLeaderBattleCombatant, Mission.MissionTeamAITypeEnum teamAIType, bool isPlayerSergeant)
         {
-            PlayerBattleCombatant = playerBattleCombatant;
-            DefenderLeaderBattleCombatant = defenderLeaderBattleCombatant;
-            AttackerLeaderBattleCombatant = attackerLeaderBattleCombatant;
         }
-
-        public IBattleCombatant PlayerBattleCombatant { get; }
-
-        public IBattleCombatant DefenderLeaderBattleCombatant { get; }
-
-        public IBattleCombatant AttackerLeaderBattleCombatant { get; }
     }
 
     public class BattleEndLogic : MissionBehavior
