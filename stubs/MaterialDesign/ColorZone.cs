@@ -1,5 +1,5 @@
 // Stands in for the MaterialDesignThemes / MaterialDesignColors library: our own minimal code,
-// written from the launcher's uses in src/MainWindow.xaml(.cs). See README.md.
+// written from the launcher's uses in src/MainWindow.xaml(.cs); the README names it.
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,5 +1,5 @@
 // Stands in for the MaterialDesignThemes / MaterialDesignColors library: our own minimal code,
-// written from the launcher's uses in src/MainWindow.xaml(.cs). See README.md.
+// written from the launcher's uses in src/MainWindow.xaml(.cs); the README names it.
 using System.Collections.Generic;
 using System.Windows.Media;
 
@@ -18,41 +18,10 @@ namespace MaterialDesignColors
     public static class SwatchHelper
     {
         /// <summary>One lookup for both primary and secondary colour names.</summary>
-        public static SwatchLookup Lookup { get; } = new SwatchLookup();
-    }
-
-    public sealed class SwatchLookup
-    {
-        internal SwatchLookup()
+        public static IDictionary<object, Color> Lookup { get; } = new Dictionary<object, Color>
         {
-        }
-
-        public Color this[PrimaryColor color]
-        {
-            get
-            {
-                switch (color)
-                {
-                    case PrimaryColor.BlueGrey:
-                        return Color.FromRgb(0x60, 0x7D, 0x8B);
-                    default:
-                        throw new KeyNotFoundException("No swatch for primary colour " + color + ".");
-                }
-            }
-        }
-
-        public Color this[SecondaryColor color]
-        {
-            get
-            {
-                switch (color)
-                {
-                    case SecondaryColor.Blue:
-                        return Color.FromRgb(0x44, 0x8A, 0xFF);
-                    default:
-                        throw new KeyNotFoundException("No swatch for secondary colour " + color + ".");
-                }
-            }
-        }
+            { PrimaryColor.BlueGrey, Color.FromRgb(0x60, 0x7D, 0x8B) },
+            { SecondaryColor.Blue, Color.FromRgb(0x44, 0x8A, 0xFF) },
+        };
     }
 }

@@ -1,6 +1,5 @@
 // Stands in for the MaterialDesignThemes / MaterialDesignColors library: our own minimal code,
-// written from the launcher's uses in src/MainWindow.xaml(.cs). See README.md.
-using System;
+// written from the launcher's uses in src/MainWindow.xaml(.cs); the README names it.
 using System.Windows;
 using System.Windows.Media;
 
@@ -18,16 +17,7 @@ namespace MaterialDesignThemes.Wpf
         /// </summary>
         public void SetTheme(ITheme theme)
         {
-            if (theme == null)
-            {
-                throw new ArgumentNullException(nameof(theme));
-            }
-            Application application = Application.Current;
-            if (application == null)
-            {
-                throw new InvalidOperationException("SetTheme needs a running Application (Application.Current is null).");
-            }
-            ResourceDictionary resources = application.Resources;
+            ResourceDictionary resources = Application.Current.Resources;
             resources[PaperKey] = CreateBrush(theme.Paper);
             resources[BodyKey] = CreateBrush(theme.Body);
             resources[PrimaryHueDarkBrushKey] = CreateBrush(theme.PrimaryDark);

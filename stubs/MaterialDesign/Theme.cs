@@ -1,5 +1,5 @@
 // Stands in for the MaterialDesignThemes / MaterialDesignColors library: our own minimal code,
-// written from the launcher's uses in src/MainWindow.xaml(.cs). See README.md.
+// written from the launcher's uses in src/MainWindow.xaml(.cs); the README names it.
 using System;
 using System.Windows.Media;
 
@@ -61,10 +61,6 @@ namespace MaterialDesignThemes.Wpf
         /// </summary>
         public static ITheme Create(BaseTheme baseTheme, Color primary, Color secondary)
         {
-            if (baseTheme == null)
-            {
-                throw new ArgumentNullException(nameof(baseTheme));
-            }
             return new Theme(baseTheme.Paper, baseTheme.Body, Darken(primary));
         }
 
