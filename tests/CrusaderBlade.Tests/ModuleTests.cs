@@ -41,7 +41,6 @@ namespace CrusaderBlade.Tests
         [Fact]
         public void A_field_battle_is_read_from_the_strategy_game_and_opened_on_a_scene_of_the_province_terrain()
         {
-            World.Init();
             Game.Current.ObjectManager.GetObject<BasicCharacterObject>("vlandian_footman").Level = 3;
             Game.Current.ObjectManager.GetObject<BasicCharacterObject>("vlandian_spearman").Level = 4;
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using CrusaderBlade.CBModule;
-using CrusaderBlade.CBModule.CBPatch;
 using CrusaderBlade.CBModule.CBTransfer;
 using HarmonyLib;
 using Patch = CrusaderBlade.CBModule.CBPatch.Patch;
@@ -48,9 +47,9 @@ namespace CrusaderBlade.Tests
                 + "\tgreek = {\n\t\tclothing_gfx = { byzantine_clothing_gfx }\n\t}\n}\n");
             string english = @"..\game\localization\english\";
             File.WriteAllText(Path.Combine(binaries, english + @"names\character_names_l_english.yml"), "l_english:\n Ragnar: \"Ragnar Lothbrok\"\n Harald:0 \"Harald Fairhair\"\n");
-            File.WriteAllText(Path.Combine(binaries, english + "regiment_l_english.yml"), "l_english:\n bowmen: \"[archers]\"\n spearmen:0 \"Spearmen\"\n");
+            File.WriteAllText(Path.Combine(binaries, english + "regiment_l_english.yml"), "l_english:\n spearmen:0 \"Spearmen\"\n");
             File.WriteAllText(Path.Combine(binaries, english + @"dlc\fp1\dlc_fp1_regiment_l_english.yml"), "l_english:\n huscarl: \"Huscarl\"\n");
-            File.WriteAllText(Path.Combine(binaries, english + "game_concepts_l_english.yml"), "l_english:\n game_concept_levies: \"Levies\"\n game_concept_archers: \"Archers\"\n");
+            File.WriteAllText(Path.Combine(binaries, english + "game_concepts_l_english.yml"), "l_english:\n game_concept_levies: \"Levies\"\n");
             File.WriteAllText(Path.Combine(binaries, @"..\game\common\province_terrain\00_province_terrain.txt"),
                 "1=mountains\n2=taiga\n3=floodplains\n4=oasis\n5=farmlands\n42=forest\n");
 
