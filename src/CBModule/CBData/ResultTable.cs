@@ -44,18 +44,14 @@ namespace CrusaderBlade.CBModule.CBData
                         tResultTableSt.RegimentTables = mens.list.FindAll(x => x.TypeId == typeId);
                         break;
                     case RT.attacker:
-                        // A knight's +0x08 holds its character id, found in the champion table.
-                        uint championId = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, adress + 0x08 + index, 0, false, 4);
-                        tResultTableSt.ChampionTable = championTable.list.Find(x => x.Id == championId);
-                        break;
                     case RT.defender:
-                        tResultTableSt.ChampionTable = general;
+                        // A knight's +0x08 holds its character id, found in the champion table;
+                        // the commander is the side's general.
+                        uint championId = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, adress + 0x08 + index, 0, false, 4);
+                        tResultTableSt.ChampionTable = (RT)tResultTableSt.TypeArmy == RT.defender ? general : championTable.list.Find(x => x.Id == championId);
+                        tResultTableSt.Id = tResultTableSt.ChampionTable.Id;
+                        tResultTableSt.Name = tResultTableSt.ChampionTable.Name;
                         break;
-                }
-                if (tResultTableSt.TypeArmy == (uint)RT.attacker || tResultTableSt.TypeArmy == (uint)RT.defender)
-                {
-                    tResultTableSt.Id = tResultTableSt.ChampionTable.Id;
-                    tResultTableSt.Name = tResultTableSt.ChampionTable.Name;
                 }
 
                 list.Add(tResultTableSt);
