@@ -32,7 +32,9 @@ namespace CrusaderBlade.Tests
 
             // Everyone fits: a soldier for each thousand men.
             Starter.maxBattleSize = 1000;
+            World.Put(World.AttackResults + 0x18, 4000);
             table = new BattleTable();
+            Assert.Equal(4, table.battleTableData.AttackWarriors.list[0].CkCount.Kills);
             Assert.Equal(new[] { 150, 30, 1 }, table.battleTableData.AttackWarriors.list.Select(w => w.MbCount.CurrentCount));
             Assert.Equal(new[] { 60, 1, 1 }, table.battleTableData.DefendWarriors.list.Select(w => w.MbCount.CurrentCount));
             Assert.Equal(1, BattleTable.attackerSideRatio);

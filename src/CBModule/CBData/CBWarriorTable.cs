@@ -136,7 +136,7 @@ namespace CrusaderBlade.CBModule.CBData
                     CurrentCount = (int)Math.Round((double)ckCount / 1000),
                     SoftCasualties = (int)Math.Round((double)ckSoftCasualties / 1000),
                     Dead = (int)Math.Round((double)item.Dead / 1000),
-                    Kills = (int)Math.Round((double)item.Kills),
+                    Kills = (int)Math.Round((double)item.Kills / 1000),
                 };
                 // The counts above are rounded to thousands with Math.Round's default to-even
                 // rule: 1499 -> 1, 1500 -> 2, 2500 -> 2. The initial count is raised to 1 when it
