@@ -76,11 +76,12 @@ namespace CrusaderBlade.CBModule
             BasicCharacterObject AtlStr = null;
             BasicCharacterObject DefStr = null;
 
-            // Every entry is added at its current count, including the commander entry itself.
+            // Every entry is added at its current count, including the commander entry itself. A
+            // side with no commander entry is led by its first entry.
             foreach (CBWarriorTableSt item in battleTable.battleTableData.AttackWarriors.list)
             {
                 attacker.AddCharacter(item.CharacterObject, item.MbCount.CurrentCount);
-                if (item.ResultTable.TypeArmy == 3)
+                if (item.ResultTable.TypeArmy == 3 || AtlStr == null)
                 {
                     AtlStr = item.CharacterObject;
                 }
@@ -89,7 +90,7 @@ namespace CrusaderBlade.CBModule
             foreach (CBWarriorTableSt item in battleTable.battleTableData.DefendWarriors.list)
             {
                 defender.AddCharacter(item.CharacterObject, item.MbCount.CurrentCount);
-                if (item.ResultTable.TypeArmy == 3)
+                if (item.ResultTable.TypeArmy == 3 || DefStr == null)
                 {
                     DefStr = item.CharacterObject;
                 }
@@ -100,8 +101,7 @@ namespace CrusaderBlade.CBModule
             BasicCharacterObject enemyCharacter;
             CustomBattleCombatant enemyParty;
 
-            // AtlStr or DefStr stays null when a side has no TypeArmy 3 entry, and the mission
-            // setup later calls GetName on both characters.
+            // The mission setup later calls GetName on both characters.
             if (battleTable.battleTableData.IsPlayerAttacker)
             {
                 playerCharacter = AtlStr;

@@ -69,6 +69,19 @@ namespace CrusaderBlade.Tests
         }
 
         [Fact]
+        public void A_side_with_no_commander_entry_is_led_by_its_first_entry()
+        {
+            World.LayBattle();
+            // The defender's result entries end before Harald's.
+            World.Put(0x100A3C, 2);
+
+            World.Tick(6);
+
+            var defender = (CustomBattleTroopSupplier)((MissionAgentSpawnLogic)Mission.Current.MissionBehaviors[0]).TroopSuppliers[(int)BattleSideEnum.Defender];
+            Assert.Equal(new[] { "Levies", "Bjorn Ironside the Younger" }, defender.Combatant.Characters.Select(c => c.GetName().ToString()));
+        }
+
+        [Fact]
         public void A_siege_opens_on_a_siege_scene()
         {
             World.LayBattle();
