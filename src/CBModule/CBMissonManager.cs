@@ -151,9 +151,8 @@ namespace CrusaderBlade.CBModule
             StreamReader file = new StreamReader(Path.Combine(Path.GetDirectoryName(Starter.ck3ExePath), mapPath));
             while ((line = file.ReadLine()) != null)
             {
-                // Substring match: province 12 also matches a line for 112, so the first such line
-                // in the file wins.
-                if (line.Contains(battleTable.battleTableData.ProvinceID + "="))
+                // The line must start with the id, so province 12 does not match a line for 112.
+                if (line.StartsWith(battleTable.battleTableData.ProvinceID + "="))
                 {
                     // Keeps everything after the first '=', for example "12=forest" gives
                     // "forest".
