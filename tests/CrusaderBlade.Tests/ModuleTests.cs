@@ -119,24 +119,30 @@ namespace CrusaderBlade.Tests
             Mission mission = World.StartBattle(100);
             World.AddScoreboard(mission);
             mission.MissionResult = new MissionResult(BattleState.AttackerVictory);
+            // The first levy regiment's chunk lies above the low 4 GB, outside the stand-in's memory.
+            World.Put(0x500008, 0x100000000 + World.Chunks, 8);
+            World.Put(World.Chunks, 0);
 
             mission.EndMission();
 
-            // The attacker's levies: 5 dead and 6 routed or wounded soldiers at 2466 men each. The
-            // survivors fill the first regiment before the second.
+            // The attacker's levies: 5 dead and 6 routed or wounded soldiers at 2466 men each, the
+            // dead added to the earlier ones. The survivors fill the first regiment before the
+            // second.
             Assert.Equal(24658ul, World.Read(World.AttackResults + 0x18));
-            Assert.Equal(12329ul, World.Read(World.AttackResults + 0x20));
+            Assert.Equal(13329ul, World.Read(World.AttackResults + 0x20));
             Assert.Equal(100000ul, World.Read(World.AttackLevy + 16));
             Assert.Equal(0ul, World.Read(World.AttackLevy + 20));
             Assert.Equal(22876ul, World.Read(World.AttackLevy + 56 + 16));
             Assert.Equal(14795ul, World.Read(World.AttackLevy + 56 + 20));
             Assert.Equal(37671ul, World.Read(World.RegimentObjects + 0x100 + 0x40));
             Assert.Equal(37671ul, World.Read(World.Chunks + 16));
+            Assert.Equal(0ul, World.Read(World.Chunks));
             Assert.Equal(7397ul, World.Read(World.AttackResults + 0x28 + 0x18));
             Assert.Equal(30000ul, World.Read(World.AttackMens + 16));
-            // The defeated levies: the dead at 2500 men a soldier, every survivor a casualty.
+            // The defeated levies: the dead at 2500 men a soldier, every survivor of this battle a
+            // casualty.
             Assert.Equal(12500ul, World.Read(World.DefendResults + 0x18));
-            Assert.Equal(25000ul, World.Read(World.DefendResults + 0x20));
+            Assert.Equal(30000ul, World.Read(World.DefendResults + 0x20));
             Assert.Equal(0ul, World.Read(World.DefendLevy + 16));
             Assert.Equal(35000ul, World.Read(World.DefendLevy + 20));
 
@@ -145,6 +151,24 @@ namespace CrusaderBlade.Tests
             Assert.Equal(0ul, World.Read(World.BattleAdress + 0x1A4));
             Assert.Equal(2ul, World.Read(World.BattleAdress + 0x1D0));
             Assert.Equal(0ul, World.Read(World.BattleAdress + 0x1F8));
+        }
+
+        [Fact]
+        public void A_winner_that_loses_more_than_its_men_has_this_battles_dead_and_the_rest_as_casualties()
+        {
+            Mission mission = World.StartBattle(100);
+            World.AddScoreboard(mission);
+            // All 61 levy soldiers, 2466 men each, fall or flee: more than the 150 000 men.
+            var levies = mission.MissionBehaviors.OfType<MissionGauntletBattleScoreUI>().Single().DataSource.Attackers.Parties[0].Members[0].Score;
+            levies.Remaining = 0;
+            levies.Routed = 54;
+            mission.MissionResult = new MissionResult(BattleState.AttackerVictory);
+
+            mission.EndMission();
+
+            Assert.Equal(13329ul, World.Read(World.AttackResults + 0x20));
+            Assert.Equal(0ul, World.Read(World.AttackLevy + 56 + 16));
+            Assert.Equal(37671ul, World.Read(World.AttackLevy + 56 + 20));
         }
 
         [Theory]

@@ -152,22 +152,22 @@ namespace CrusaderBlade.Tests
             Put(regiment + 16, id);
             Put(regiment + 24, type, 8);
             Put(regiment + 0x20, 0x500000 + (ulong)k * 16, 8);
-            Put(0x500000 + (ulong)k * 16 + 8, Chunks + (ulong)k * 16);
+            Put(0x500000 + (ulong)k * 16 + 8, Chunks + (ulong)k * 16, 8);
         }
 
-        private static void PutResult(ulong entry, uint type, ulong reference, int initial)
+        private static void PutResult(ulong entry, uint type, ulong reference, int initial, int dead = 0)
         {
             Put(entry, type);
             Put(entry + 8, reference, 8);
             Put(entry + 0x10, (ulong)initial);
             Put(entry + 0x18, 0);
-            Put(entry + 0x20, 0);
+            Put(entry + 0x20, (ulong)dead);
         }
 
         /// <summary>
         /// The player (Ragnar, french) attacks Harald (norse) in province 42: 150 000 levies in two
         /// regiments and 30 000 pikemen with Ragnar leading, against 60 000 levies, the knight
-        /// Bjorn and Harald.
+        /// Bjorn and Harald. The levies lost 1000 and 5000 dead in earlier battles.
         /// </summary>
         internal static void LayBattle()
         {
@@ -198,12 +198,12 @@ namespace CrusaderBlade.Tests
 
             Put(0x100730, AttackResults, 8);
             Put(0x10073C, 3);
-            PutResult(AttackResults, 0, 0, 150000);
+            PutResult(AttackResults, 0, 0, 150000, 1000);
             PutResult(AttackResults + 0x28, 1, 0x100600, 30000);
             PutResult(AttackResults + 0x50, 3, 0, 0);
             Put(0x100A30, DefendResults, 8);
             Put(0x100A3C, 3);
-            PutResult(DefendResults, 0, 0, 60000);
+            PutResult(DefendResults, 0, 0, 60000, 5000);
             PutResult(DefendResults + 0x28, 2, 300, 0);
             PutResult(DefendResults + 0x50, 3, 0, 0);
 

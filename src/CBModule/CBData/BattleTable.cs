@@ -231,7 +231,7 @@ namespace CrusaderBlade.CBModule.CBData
                             // A regiment whose pointer at +0x20 is null has no chunk to update.
                             if (regimenPtr != 0)
                             {
-                                ulong regimentChunkPtr1 = NativeMethods.WriteReadMem(CBManager.ckProcID, regimenPtr + 0x8, 0, false, 4);
+                                ulong regimentChunkPtr1 = NativeMethods.WriteReadMem(CBManager.ckProcID, regimenPtr + 0x8, 0, false, 8);
                                 NativeMethods.SetRegimentChunkCount(CBManager.ckProcID, regimentChunkPtr1, allCount);
                             }
 

@@ -352,10 +352,9 @@ namespace CrusaderBlade.CBModule.CBPatch
                                         countTable.Dead += deadCasualty;
                                         if (curCount < 0)
                                         {
-                                            // The remainder after dead goes to soft casualties.
-                                            // This uses Dead after it has been increased, so it
-                                            // includes earlier ResultTable dead.
-                                            countTable.SoftCasualties += (countTable.CurrentCount - countTable.Dead);
+                                            // The remainder after this battle's dead goes to
+                                            // soft casualties.
+                                            countTable.SoftCasualties += (countTable.CurrentCount - deadCasualty);
                                             countTable.CurrentCount = 0;
                                         }
                                         else
@@ -379,7 +378,7 @@ namespace CrusaderBlade.CBModule.CBPatch
                                     else
                                     {
                                         countTable.Dead += deadCasualty;
-                                        countTable.SoftCasualties += (countTable.CurrentCount - countTable.Dead);
+                                        countTable.SoftCasualties += (countTable.CurrentCount - deadCasualty);
                                         countTable.CurrentCount = 0;
                                     }
                                     break;
