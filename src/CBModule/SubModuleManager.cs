@@ -54,13 +54,15 @@ namespace CrusaderBlade.CBModule
             {
                 using (XmlReader reader = XmlReader.Create(_filePath))
                 {
-                    // On a read or parse error the default empty UserData remains, giving a list
-                    // with no modules.
+                    // On a read or parse error the string is left empty, as for a missing file.
                     SubModule = (UserData) xml.Deserialize(reader);
                 }
             }
-            catch
+            catch (Exception e)
             {
+                Log.WriteLogFile(_filePath + " could not be read: " + e.Message, "");
+                subModuleString = "";
+                return;
             }
 
             foreach (var item in SubModule.SingleplayerData.ModDatas)
