@@ -50,8 +50,9 @@ namespace CrusaderBlade.CBModule
                     writer.WriteLine("[" + DateTime.UtcNow.ToString(System.Globalization.CultureInfo.InvariantCulture) + "] OS: " + os);
                     writer.WriteLine("[" + DateTime.UtcNow.ToString(System.Globalization.CultureInfo.InvariantCulture) + "] CPU: " + cpu);
 
-                    ManagementObjectSearcher objvide = new ManagementObjectSearcher("SELECT * FROM Win32_VideoController");
-                    foreach (ManagementObject obj in objvide.Get())
+                    using (ManagementObjectSearcher objvide = new ManagementObjectSearcher("SELECT * FROM Win32_VideoController"))
+                    using (ManagementObjectCollection videos = objvide.Get())
+                    foreach (ManagementObject obj in videos)
                     {
                         // Only adapters reporting an active display mode are listed, skipping
                         // disabled or virtual ones.
@@ -59,8 +60,8 @@ namespace CrusaderBlade.CBModule
                         {
                             writer.WriteLine("[" + DateTime.UtcNow.ToString(System.Globalization.CultureInfo.InvariantCulture) + "] GPU: " + obj["Name"].ToString());
                         }
+                        obj.Dispose();
                     }
-                    objvide.Dispose();
 
                     writer.WriteLine("[" + DateTime.UtcNow.ToString(System.Globalization.CultureInfo.InvariantCulture) + "] RAM: " + ram.ToString(System.Globalization.CultureInfo.InvariantCulture));
                     writer.WriteLine("[" + DateTime.UtcNow.ToString(System.Globalization.CultureInfo.InvariantCulture) + "] CK3 Path: " + ck3ExePath);
