@@ -92,14 +92,16 @@ namespace CrusaderBlade
             StreamReader sr = null;
             try
             {
-                // A missing or unreadable Config.ini leaves every control at its default.
-                sr = new StreamReader("Config.ini");
+                // A missing or unreadable Config.ini leaves every control at its default. It is
+                // read from beside the executable, where SaveConfigFile writes it.
+                sr = new StreamReader(AppDomain.CurrentDomain.BaseDirectory + "Config.ini");
             }
             catch
             {
 
             }
             if (sr != null)
+            using (sr)
             {
                 string text;
                 while ((text = sr.ReadLine()) != null)
@@ -210,7 +212,6 @@ namespace CrusaderBlade
                         }
                     }
                 }
-                sr.Dispose();
             }
         }
         private void DragWindow(object sender, MouseButtonEventArgs e)
@@ -274,9 +275,9 @@ namespace CrusaderBlade
         {
             try
             {
-                // Each save overwrites the whole file next to the executable, using the system's
-                // ANSI code page.
-                using (StreamWriter sw = new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + "Config.ini", false, Encoding.Default))
+                // Each save overwrites the whole file next to the executable, in UTF-8, as the
+                // constructor reads it.
+                using (StreamWriter sw = new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + "Config.ini", false, Encoding.UTF8))
                 {
                     //General settings
                     sw.WriteLine("ck3path = [" + ck3path + "]");
