@@ -94,7 +94,14 @@ namespace CrusaderBlade
             CBManager.ckProcID = CBManager.GetProcessId("ck3.exe");
             CBManager.valueTable = NativeMethods.HookManager(CBManager.ckProcID);
 
-            GetCulture();
+            try
+            {
+                GetCulture();
+            }
+            catch (Exception)
+            {
+                // Without the strategy game's culture folder the tester opens with no culture grid.
+            }
         }
 
         /// <summary>
@@ -123,8 +130,8 @@ namespace CrusaderBlade
             string clotheIdOriginal = "";
             CultureStruct struc = new CultureStruct();
             var directory = new DirectoryInfo(path);
-            // If the folder does not exist, GetFiles throws and the exception leaves the
-            // constructor.
+            // If the folder does not exist, GetFiles throws, as the lines above do for an empty
+            // path, and the constructor leaves the culture grid out.
             foreach (var file in directory.GetFiles("*.txt"))
             {
                 StreamReader sr = null;
@@ -308,12 +315,13 @@ namespace CrusaderBlade
                 BTData16, BTData17, BTData18
             };
 
-            // The summary grid is replaced on each click. The attack and defend panels only
-            // append, so repeated clicks stack extra grids below the earlier ones.
+            // The summary grid is replaced on each click, and the attack and defend panels are
+            // emptied before they are filled again.
             battleTable.ItemsSource = table;
 
 
             IAddChild attackData = this.FindName("attackData") as StackPanel;
+            ((StackPanel)attackData).Children.Clear();
 
             WT WTStruct;
             List<WT> WTTable;
@@ -428,6 +436,7 @@ namespace CrusaderBlade
 
             // The defend side shows only the MB grid, without the per-unit WT and CK tables.
             IAddChild defendData = this.FindName("defendData") as StackPanel;
+            ((StackPanel)defendData).Children.Clear();
 
             var MBTable2 = new List<MbCountTable>();
             MBTableCount = 0;
