@@ -59,6 +59,8 @@ namespace CrusaderBlade
                 {
                     isChanging = false;
                     MainWindow.starterDomain.SetData("status", 4);
+                    // The first press of this double click moved the button; that is undone.
+                    MainWindow.starterDomain.SetData("bbOffset", (int)MainWindow.starterDomain.GetData("bbOffset") + 2);
                     MainWindow.bbOffset = (int)MainWindow.starterDomain.GetData("bbOffset");
                     mainWindow.SaveConfigFile();
                     bbImage.Opacity = 1;
@@ -70,10 +72,9 @@ namespace CrusaderBlade
                     bbImage.Opacity = 0.4;
                 }
             }
-            else
+            else if (isChanging)
             {
-                // The first press of every double click also lands here, so each toggle moves the
-                // offset by -2 as well. This branch runs whether or not edit mode is on.
+                // In edit mode a single right click nudges the offset by -2.
                 int r = (int)MainWindow.starterDomain.GetData("bbOffset");
                 r -= 2;
                 MainWindow.starterDomain.SetData("bbOffset", r);

@@ -58,6 +58,8 @@ namespace CrusaderBlade
                 {
                     isChanging = false;
                     MainWindow.starterDomain.SetData("status", 4);
+                    // The first press of this double click moved the button; that is undone.
+                    MainWindow.starterDomain.SetData("sbOffset", (int)MainWindow.starterDomain.GetData("sbOffset") + 2);
                     MainWindow.sbOffset = (int)MainWindow.starterDomain.GetData("sbOffset");
                     mainWindow.SaveConfigFile();
                     sbImage.Opacity = 1;
@@ -69,10 +71,9 @@ namespace CrusaderBlade
                     sbImage.Opacity = 0.4;
                 }
             }
-            else
+            else if (isChanging)
             {
-                // The first press of every double click also lands here, so each toggle moves the
-                // offset by -2 as well. This branch runs whether or not edit mode is on.
+                // In edit mode a single right click nudges the offset by -2.
                 int r = (int)MainWindow.starterDomain.GetData("sbOffset");
                 r -= 2;
                 MainWindow.starterDomain.SetData("sbOffset", r);
