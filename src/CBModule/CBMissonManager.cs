@@ -47,7 +47,7 @@ namespace CrusaderBlade.CBModule
             // none the side keeps the default name.
             foreach (CBWarriorTableSt item in battleTable.battleTableData.AttackWarriors.list)
             {
-                if (item.ResultTable.TypeArmy == 3)
+                if (item.ResultTable.TypeArmy == (uint)ResultTable.RT.commander)
                 {
                     attackSName = item.Name;
                 }
@@ -56,7 +56,7 @@ namespace CrusaderBlade.CBModule
             string defendSName = "Defend";
             foreach (CBWarriorTableSt item in battleTable.battleTableData.DefendWarriors.list)
             {
-                if (item.ResultTable.TypeArmy == 3)
+                if (item.ResultTable.TypeArmy == (uint)ResultTable.RT.commander)
                 {
                     defendSName = item.Name;
                 }
@@ -81,7 +81,7 @@ namespace CrusaderBlade.CBModule
             foreach (CBWarriorTableSt item in battleTable.battleTableData.AttackWarriors.list)
             {
                 attacker.AddCharacter(item.CharacterObject, item.MbCount.CurrentCount);
-                if (item.ResultTable.TypeArmy == 3 || AtlStr == null)
+                if (item.ResultTable.TypeArmy == (uint)ResultTable.RT.commander || AtlStr == null)
                 {
                     AtlStr = item.CharacterObject;
                 }
@@ -90,7 +90,7 @@ namespace CrusaderBlade.CBModule
             foreach (CBWarriorTableSt item in battleTable.battleTableData.DefendWarriors.list)
             {
                 defender.AddCharacter(item.CharacterObject, item.MbCount.CurrentCount);
-                if (item.ResultTable.TypeArmy == 3 || DefStr == null)
+                if (item.ResultTable.TypeArmy == (uint)ResultTable.RT.commander || DefStr == null)
                 {
                     DefStr = item.CharacterObject;
                 }

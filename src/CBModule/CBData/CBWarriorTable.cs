@@ -40,8 +40,8 @@ namespace CrusaderBlade.CBModule.CBData
                     case (uint)ResultTable.RT.men:
                         warrior.TypeName = CKMenToMB.GetBaseMen(warrior.Faction, item.TypeName);
                         break;
-                    case (uint)ResultTable.RT.attacker:
-                    case (uint)ResultTable.RT.defender:
+                    case (uint)ResultTable.RT.knight:
+                    case (uint)ResultTable.RT.commander:
                         warrior.TypeName = CKChampionToMB.GetBaseChampion(item.ChampionTable.Culture.StringId, item.ChampionTable.Prowess) ;
                         break;
                     default:
@@ -62,7 +62,7 @@ namespace CrusaderBlade.CBModule.CBData
                 // Shared counter reset by BattleTable, so ids are unique across both sides of one
                 // battle. Types below 2 get "w", the rest "m".
                 BattleTable.id++;
-                if (item.TypeArmy < 2)
+                if (item.TypeArmy < (uint)ResultTable.RT.knight)
                 {
                     warrior.StringId = "w" + BattleTable.id.ToString();
                 }
@@ -84,8 +84,8 @@ namespace CrusaderBlade.CBModule.CBData
                         temp2.StringId = warrior.StringId;
                         warrior.CharacterObject = temp2;
                         break;
-                    case (uint)ResultTable.RT.attacker:
-                    case (uint)ResultTable.RT.defender:
+                    case (uint)ResultTable.RT.knight:
+                    case (uint)ResultTable.RT.commander:
                         // Champions change the template object itself (hero flag, not a soldier,
                         // Tactics 200) before the copy. The change stays on that shared object for
                         // every later lookup of it.
@@ -157,7 +157,7 @@ namespace CrusaderBlade.CBModule.CBData
                 };
                 // Types 2 and 3 start with one tactical soldier. The others stay 0 until
                 // BattleTable scales them.
-                if (item.TypeArmy == 2 || item.TypeArmy == 3)
+                if (item.TypeArmy == (uint)ResultTable.RT.knight || item.TypeArmy == (uint)ResultTable.RT.commander)
                 {
                     mbTypeCount.InitialCount = 1;
                     mbTypeCount.CurrentCount = 1;

@@ -43,12 +43,12 @@ namespace CrusaderBlade.CBModule.CBData
                         uint typeId = tResultTableSt.TypeId;
                         tResultTableSt.RegimentTables = mens.list.FindAll(x => x.TypeId == typeId);
                         break;
-                    case RT.attacker:
-                    case RT.defender:
+                    case RT.knight:
+                    case RT.commander:
                         // A knight's +0x08 holds its character id, found in the champion table;
                         // the commander is the side's general.
                         uint championId = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, adress + 0x08 + index, 0, false, 4);
-                        tResultTableSt.ChampionTable = (RT)tResultTableSt.TypeArmy == RT.defender ? general : championTable.list.Find(x => x.Id == championId);
+                        tResultTableSt.ChampionTable = (RT)tResultTableSt.TypeArmy == RT.commander ? general : championTable.list.Find(x => x.Id == championId);
                         tResultTableSt.Id = tResultTableSt.ChampionTable.Id;
                         tResultTableSt.Name = tResultTableSt.ChampionTable.Name;
                         break;
@@ -84,8 +84,8 @@ namespace CrusaderBlade.CBModule.CBData
         {
             levy = 0,
             men = 1,
-            attacker = 2,
-            defender = 3
+            knight = 2,
+            commander = 3
         }
 
         // Struct storing result entry info

@@ -110,7 +110,7 @@ namespace CrusaderBlade.CBModule.CBPatch
                     foreach (var regimentTable in resultTable.RegimentTables)
                     {
                         allCount += regimentTable.CurrentCount;
-                        if (resultTable.TypeArmy == 0)
+                        if (resultTable.TypeArmy == (uint)ResultTable.RT.levy)
                             levyCount += regimentTable.CurrentCount;
                     }
                 }
@@ -302,7 +302,7 @@ namespace CrusaderBlade.CBModule.CBPatch
                     var warrior = warriors.list[j];
                     var mbCount = warrior.MbCount;
                     CountTable ckCount;
-                    var calcRatio = warrior.ResultTable.TypeArmy == 0 || warrior.ResultTable.TypeArmy == 1
+                    var calcRatio = warrior.ResultTable.TypeArmy == (uint)ResultTable.RT.levy || warrior.ResultTable.TypeArmy == (uint)ResultTable.RT.men
                         ? sideRatio
                         : 1;
                     var initialCount = 0;
