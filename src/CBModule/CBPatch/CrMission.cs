@@ -256,12 +256,12 @@ namespace CrusaderBlade.CBModule.CBPatch
                 {
                     warriors = CBMissonManager.battleTable.battleTableData.AttackWarriors;
                     sideRatio = BattleTable.attackerSideRatio;
-                    // With no mission result, 2 marks a draw, resolved below.
+                    // With no mission result the battle is a draw, resolved below.
                     winnningSide = mission.MissionResult != null
                         ? (mission.MissionResult.BattleState == TaleWorlds.Core.BattleState.AttackerVictory
                             ? (uint)BattleState.Victory
                             : (uint)BattleState.Defeat)
-                        : 2;
+                        : (uint)BattleState.Draw;
                 }
                 else
                 {
@@ -271,25 +271,25 @@ namespace CrusaderBlade.CBModule.CBPatch
                         ? (mission.MissionResult.BattleState == TaleWorlds.Core.BattleState.DefenderVictory
                             ? (uint)BattleState.Victory
                             : (uint)BattleState.Defeat)
-                        : 2;
+                        : (uint)BattleState.Draw;
                 }
 
-                if (winnningSide == 2)
+                if (winnningSide == (uint)BattleState.Draw)
                 {
                     // A draw counts as a loss for the player's side and a win for the other.
                     if (CBMissonManager.battleTable.battleTableData.IsPlayerAttacker)
                     {
                         if (i == 0)
-                            winnningSide = 1;
+                            winnningSide = (uint)BattleState.Defeat;
                         else
-                            winnningSide = 0;
+                            winnningSide = (uint)BattleState.Victory;
                     }
                     else
                     {
                         if (i == 0)
-                            winnningSide = 0;
+                            winnningSide = (uint)BattleState.Victory;
                         else
-                            winnningSide = 1;
+                            winnningSide = (uint)BattleState.Defeat;
                     }
                 }
 
@@ -301,33 +301,31 @@ namespace CrusaderBlade.CBModule.CBPatch
                 {
                     var warrior = warriors.list[j];
                     var mbCount = warrior.MbCount;
-                    CountTable ckCount;
                     var calcRatio = warrior.ResultTable.TypeArmy == (uint)ResultTable.RT.levy || warrior.ResultTable.TypeArmy == (uint)ResultTable.RT.men
                         ? sideRatio
                         : 1;
-                    var initialCount = 0;
-                    var resCount = 0;
+                    var currentCount = 0;
+                    var softCasualties = 0;
                     if (warrior.ResultTable.RegimentTables != null)
                         foreach (var regimentTable in warrior.ResultTable.RegimentTables)
                         {
-                            initialCount += regimentTable.CurrentCount;
-                            resCount += regimentTable.SoftCasualties;
+                            currentCount += regimentTable.CurrentCount;
+                            softCasualties += regimentTable.SoftCasualties;
                         }
                     else
-                        initialCount += 1000;
+                        currentCount += 1000;
 
                     {
-                        ckCount = new CountTable();
-                        ckCount.InitialCount = (int)Math.Round((double)warrior.ResultTable.InitialCount);
-                        ckCount.CurrentCount = (int)Math.Round((double)initialCount);
-                        ckCount.SoftCasualties = (int)Math.Round((double)resCount);
-                        ckCount.Dead = (int)Math.Round((double)warrior.ResultTable.Dead);
+                        var countTable = new CountTable();
+                        countTable.InitialCount = warrior.ResultTable.InitialCount;
+                        countTable.CurrentCount = currentCount;
+                        countTable.SoftCasualties = softCasualties;
+                        countTable.Dead = warrior.ResultTable.Dead;
                         // Kills use sideRatio even for types whose casualties use a ratio of 1.
                         // For example, 3 kills at a ratio of 0.5 give 1500 added kills.
-                        ckCount.Kills = (int)Math.Round((double)warrior.ResultTable.Kills +
-                                                        (int)Math.Round(mbCount.Kills * sideRatio * 1000d));
+                        countTable.Kills = warrior.ResultTable.Kills +
+                                           (int)Math.Round(mbCount.Kills * sideRatio * 1000d);
 
-                        var countTable = ckCount;
                         // Each scoreboard soldier stands for calcRatio times 1000 men. For
                         // example, 2 dead at a ratio of 0.25 gives 500.
                         var resCasualty = (int)Math.Round(mbCount.SoftCasualties * calcRatio * 1000d);
@@ -335,7 +333,7 @@ namespace CrusaderBlade.CBModule.CBPatch
                         var curCount = countTable.CurrentCount - deadCasualty;
                         switch (winnningSide)
                         {
-                            case 0:
+                            case (uint)BattleState.Victory:
                             {
                                     // If the dead exceed the force, the whole current count
                                     // becomes dead and soft casualties are not added.
@@ -368,7 +366,7 @@ namespace CrusaderBlade.CBModule.CBPatch
                             }
                             // On a loss, every survivor becomes a casualty and the current count
                             // always ends at 0.
-                            case 1:
+                            case (uint)BattleState.Defeat:
                             {
                                     if (curCount < 0)
                                     {
