@@ -47,16 +47,16 @@ namespace CrusaderBlade.CBModule.CBData
                     default:
                         break;
                 }
-                BasicCharacterObject temp;
+                BasicCharacterObject template;
                 // The fallback template is used only when the lookup throws; a lookup that returns
                 // a value is kept as it is.
                 try
                 {
-                    temp = Game.Current.ObjectManager.GetObject<BasicCharacterObject>(warrior.TypeName);
+                    template = Game.Current.ObjectManager.GetObject<BasicCharacterObject>(warrior.TypeName);
                 }
                 catch 
                 {
-                    temp = Game.Current.ObjectManager.GetObject<BasicCharacterObject>("imperial_heavy_horseman");
+                    template = Game.Current.ObjectManager.GetObject<BasicCharacterObject>("imperial_heavy_horseman");
                 }
 
                 // Shared counter reset by BattleTable, so ids are unique across both sides of one
@@ -75,38 +75,37 @@ namespace CrusaderBlade.CBModule.CBData
                 {
                     case (uint)ResultTable.RT.levy:
                     case (uint)ResultTable.RT.men:
-                        BasicCharacterObject temp2 = new BasicCharacterObject();
+                        BasicCharacterObject character = new BasicCharacterObject();
                         // Levy and men get a new character filled from the template through
                         // engine-private members, so the template itself is left untouched. These
                         // member names must match the engine's.
-                        temp2.GetType().GetMethod("InitializeHeroBasicCharacterOnAfterLoad", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(temp2, new object[1] { temp });
-                        temp2.GetType().GetField("_basicName", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(temp2, new TextObject(warrior.Name, null));
-                        temp2.StringId = warrior.StringId;
-                        warrior.CharacterObject = temp2;
+                        character.GetType().GetMethod("InitializeHeroBasicCharacterOnAfterLoad", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(character, new object[1] { template });
+                        character.GetType().GetField("_basicName", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(character, new TextObject(warrior.Name, null));
+                        character.StringId = warrior.StringId;
+                        warrior.CharacterObject = character;
                         break;
                     case (uint)ResultTable.RT.knight:
                     case (uint)ResultTable.RT.commander:
                         // Champions change the template object itself (hero flag, not a soldier,
                         // Tactics 200) before the copy. The change stays on that shared object for
                         // every later lookup of it.
-                        temp.GetType().GetField("_isBasicHero", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(temp, true);
-                        temp.GetType().GetField("<IsSoldier>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(temp, false);
+                        template.GetType().GetField("_isBasicHero", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(template, true);
+                        template.GetType().GetField("<IsSoldier>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(template, false);
 
-                        MBCharacterSkills valueSword = (MBCharacterSkills)temp.GetType().GetField("CharacterSkills", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(temp);
-                        SkillObject swordSkill = Game.Current.ObjectManager.GetObject<SkillObject>("Tactics");
-                        valueSword.Skills.SetPropertyValue(swordSkill, 200);
-                        temp.GetType().GetField("CharacterSkills", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(temp, valueSword);
+                        MBCharacterSkills characterSkills = (MBCharacterSkills)template.GetType().GetField("CharacterSkills", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(template);
+                        SkillObject tacticsSkill = Game.Current.ObjectManager.GetObject<SkillObject>("Tactics");
+                        characterSkills.Skills.SetPropertyValue(tacticsSkill, 200);
+                        template.GetType().GetField("CharacterSkills", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(template, characterSkills);
 
-                        BasicCharacterObject temp3 = new BasicCharacterObject();
-                        temp3.GetType().GetMethod("InitializeHeroBasicCharacterOnAfterLoad", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(temp3, new object[1] { temp });
-                        temp3.GetType().GetField("_basicName", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(temp3, new TextObject(warrior.Name, null));
-                        temp3.StringId = warrior.StringId;
+                        BasicCharacterObject champion = new BasicCharacterObject();
+                        champion.GetType().GetMethod("InitializeHeroBasicCharacterOnAfterLoad", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(champion, new object[1] { template });
+                        champion.GetType().GetField("_basicName", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(champion, new TextObject(warrior.Name, null));
+                        champion.StringId = warrior.StringId;
 
-                        BasicCharacterObject tempChar = temp3;
                         // Level follows prowess, a one-byte value (0-255).
-                        tempChar.Level = (int)warrior.ResultTable.ChampionTable.Prowess;
+                        champion.Level = (int)warrior.ResultTable.ChampionTable.Prowess;
 
-                        warrior.CharacterObject = temp3; 
+                        warrior.CharacterObject = champion; 
                         break;
                     default:
                         break;
