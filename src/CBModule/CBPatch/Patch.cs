@@ -28,7 +28,7 @@ namespace CrusaderBlade.CBModule.CBPatch
         internal static bool isPatched = false;
         private static Harmony harmony;
         internal static Thread tickThread = null;
-        private static MethodInfo _originaMethodTick;
+        private static MethodInfo _originalMethodTick;
         private static HarmonyMethod _newMethodTick;
 
         // Ref to the current CustomBattleScoreboardVM
@@ -56,11 +56,11 @@ namespace CrusaderBlade.CBModule.CBPatch
             harmony.Patch(original, postfix: postfix);
         }
         /// <summary>
-        /// Needs PatchModules to have filled _originaMethodTick and _newMethodTick first.
+        /// Needs PatchModules to have filled _originalMethodTick and _newMethodTick first.
         /// </summary>
         internal static void PatchTick()
         {
-            harmony.Patch(_originaMethodTick, prefix: _newMethodTick);
+            harmony.Patch(_originalMethodTick, prefix: _newMethodTick);
         }
         /// <summary>
         /// Passing this instance's id removes only this module's patches on ScreenManager.Update,
@@ -68,67 +68,67 @@ namespace CrusaderBlade.CBModule.CBPatch
         /// </summary>
         internal static void UnpatchTick()
         {
-            harmony.Unpatch(_originaMethodTick, HarmonyPatchType.All, "com.crusaderblade.app");
+            harmony.Unpatch(_originalMethodTick, HarmonyPatchType.All, "com.crusaderblade.app");
         }
 
         public static void PatchModules()
         {
 
             // add patch to VideoPlaybackScreen OnFrameTick
-            var _originaMethodOFT = AccessTools.Method(typeof(VideoPlaybackScreen), "OnFrameTick");
+            var _originalMethodOFT = AccessTools.Method(typeof(VideoPlaybackScreen), "OnFrameTick");
             // The default(...) arguments are placeholders that make the expression compile;
             // nothing is invoked with them.
             var _newMethodOFT = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrVideoPlaybackScreen.CrOnFrameTick(default(VideoPlaybackGauntletScreen))));
-            harmony.Patch(_originaMethodOFT, postfix: _newMethodOFT);
+            harmony.Patch(_originalMethodOFT, postfix: _newMethodOFT);
 
             // add patch to CustomBattleMenuVM SetActiveState
-            var _originaMethodSAS = AccessTools.Method(typeof(CustomBattleMenuVM), "SetActiveState");
-            var _newMethodSAS = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrCustomBattleMenuVM.CrSetActiveState(default(CustomBattleMenuVM))));
-            harmony.Patch(_originaMethodSAS, postfix: _newMethodSAS);
+            var _originalMethod = AccessTools.Method(typeof(CustomBattleMenuVM), "SetActiveState");
+            var _newMethod = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrCustomBattleMenuVM.CrSetActiveState(default(CustomBattleMenuVM))));
+            harmony.Patch(_originalMethod, postfix: _newMethod);
 
             // The same locals are reused for the ExecuteStart hook; the SetActiveState patch has
             // already been applied.
-            _originaMethodSAS = AccessTools.Method(typeof(CustomBattleMenuVM), "ExecuteStart");
-            _newMethodSAS = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrCustomBattleMenuVM.CrExecuteStart()));
-            harmony.Patch(_originaMethodSAS, prefix: _newMethodSAS);
+            _originalMethod = AccessTools.Method(typeof(CustomBattleMenuVM), "ExecuteStart");
+            _newMethod = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrCustomBattleMenuVM.CrExecuteStart()));
+            harmony.Patch(_originalMethod, prefix: _newMethod);
 
             // add patch to CloseLoadingScreen
-            var _originaMethodCLS = AccessTools.Method(typeof(LoadingWindowManager), "TaleWorlds.Engine.ILoadingWindowManager.DisableLoadingWindow");
+            var _originalMethodCLS = AccessTools.Method(typeof(LoadingWindowManager), "TaleWorlds.Engine.ILoadingWindowManager.DisableLoadingWindow");
             var _newMethodCLS = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrLoadingWindowManager.CrDisableLoadingWindow()));
-            harmony.Patch(_originaMethodCLS, postfix: _newMethodCLS);
+            harmony.Patch(_originalMethodCLS, postfix: _newMethodCLS);
 
             // add patch to CustomBattleScoreboardVM Initialize
-            _originaMethodSAS = AccessTools.Method(typeof(CustomBattleScoreboardVM), "Initialize");
-            _newMethodSAS = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrCustomBattleScoreboardVM.CrInitialize(default(CustomBattleScoreboardVM))));
-            harmony.Patch(_originaMethodSAS, postfix: _newMethodSAS);
+            _originalMethod = AccessTools.Method(typeof(CustomBattleScoreboardVM), "Initialize");
+            _newMethod = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrCustomBattleScoreboardVM.CrInitialize(default(CustomBattleScoreboardVM))));
+            harmony.Patch(_originalMethod, postfix: _newMethod);
 
             // add patch to GauntletMissionSingleplayerEscapeMenu OnMissionScreenInitialize
-            _originaMethodSAS = AccessTools.Method(typeof(GauntletMissionSingleplayerEscapeMenu), "OnMissionScreenInitialize");
-            _newMethodSAS = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrGauntletMissionSingleplayerEscapeMenu.CrOnMissionScreenInitialize(default(GauntletMissionSingleplayerEscapeMenu))));
-            harmony.Patch(_originaMethodSAS, postfix: _newMethodSAS);
+            _originalMethod = AccessTools.Method(typeof(GauntletMissionSingleplayerEscapeMenu), "OnMissionScreenInitialize");
+            _newMethod = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrGauntletMissionSingleplayerEscapeMenu.CrOnMissionScreenInitialize(default(GauntletMissionSingleplayerEscapeMenu))));
+            harmony.Patch(_originalMethod, postfix: _newMethod);
 
             // add patch to EscapeMenuItemVM ExecuteAction
-            _originaMethodSAS = AccessTools.Method(typeof(EscapeMenuItemVM), "ExecuteAction");
-            _newMethodSAS = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrEscapeMenuItemVM.CrExecuteAction(default(EscapeMenuItemVM))));
-            harmony.Patch(_originaMethodSAS, prefix: _newMethodSAS);
+            _originalMethod = AccessTools.Method(typeof(EscapeMenuItemVM), "ExecuteAction");
+            _newMethod = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrEscapeMenuItemVM.CrExecuteAction(default(EscapeMenuItemVM))));
+            harmony.Patch(_originalMethod, prefix: _newMethod);
 
             // add patch to Mission to capture EndMissionInternal events
-            _originaMethodSAS = AccessTools.Method(typeof(Mission), "EndMissionInternal");
-            _newMethodSAS = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrMission.CrEndMissionInternal(default(Mission))));
-            harmony.Patch(_originaMethodSAS, postfix: _newMethodSAS);
+            _originalMethod = AccessTools.Method(typeof(Mission), "EndMissionInternal");
+            _newMethod = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrMission.CrEndMissionInternal(default(Mission))));
+            harmony.Patch(_originalMethod, postfix: _newMethod);
 
 
             // These locals exist only so the expression can pass a value and a `ref` argument;
             // their values are never used.
             KillingBlow killingBlow = new KillingBlow();
             AgentState agentState = 0;
-            _originaMethodSAS = AccessTools.Method(typeof(Mission), "OnAgentRemoved");
-            _newMethodSAS = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrMission.CrOnAgentRemoved(default(Agent), default(Agent), ref agentState, killingBlow)));
-            harmony.Patch(_originaMethodSAS, prefix: _newMethodSAS);
+            _originalMethod = AccessTools.Method(typeof(Mission), "OnAgentRemoved");
+            _newMethod = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrMission.CrOnAgentRemoved(default(Agent), default(Agent), ref agentState, killingBlow)));
+            harmony.Patch(_originalMethod, prefix: _newMethod);
 
 
             // add patch to ScreenManager Update
-            _originaMethodTick = AccessTools.Method(typeof(ScreenManager), "Update");
+            _originalMethodTick = AccessTools.Method(typeof(ScreenManager), "Update");
             _newMethodTick = new HarmonyMethod(SymbolExtensions.GetMethodInfo(() => CrScreenManager.CrUpdate()));
             PatchTick();
 
