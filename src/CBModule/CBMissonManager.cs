@@ -37,10 +37,9 @@ namespace CrusaderBlade.CBModule
         {
             battleTable = new BattleTable();
 
-            string mapId;
             // The map list is read through reflection on a compiler-generated backing field, so
             // renaming that property in the game library breaks this lookup with a null reference.
-            mapId = GetMapId((List<CustomBattle.SelectionItem.MapItemVM>)customBattleMenuVM.MapSelectionGroup.GetType().GetField("<" + maps + ">k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(customBattleMenuVM.MapSelectionGroup));
+            string mapId = GetMapId((List<CustomBattle.SelectionItem.MapItemVM>)customBattleMenuVM.MapSelectionGroup.GetType().GetField("<" + maps + ">k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(customBattleMenuVM.MapSelectionGroup));
 
             string attackSName = "Attack";
             // TypeArmy 3 marks the commander entry; if several match, the last one wins, and with
@@ -62,14 +61,10 @@ namespace CrusaderBlade.CBModule
                 }
             }
 
-            BasicCultureObject AttackCulture;
-            BasicCultureObject DefendCulture;
-            AttackCulture = battleTable.battleTableData.AttackCulture;
-            DefendCulture = battleTable.battleTableData.DefendCulture;
             // The localization key is prefixed to the name, so the displayed text comes from the
             // key's entry or falls back to the appended name.
-            CustomBattleCombatant attacker = new CustomBattleCombatant(new TextObject("{=sSqSTe5q}" + attackSName, null), AttackCulture, Banner.CreateRandomBanner());
-            CustomBattleCombatant defender = new CustomBattleCombatant(new TextObject("{=sSqSTe5d}" + defendSName, null), DefendCulture, Banner.CreateRandomBanner());
+            CustomBattleCombatant attacker = new CustomBattleCombatant(new TextObject("{=sSqSTe5q}" + attackSName, null), battleTable.battleTableData.AttackCulture, Banner.CreateRandomBanner());
+            CustomBattleCombatant defender = new CustomBattleCombatant(new TextObject("{=sSqSTe5d}" + defendSName, null), battleTable.battleTableData.DefendCulture, Banner.CreateRandomBanner());
             attacker.Side = BattleSideEnum.Attacker;
             defender.Side = BattleSideEnum.Defender;
 
@@ -242,30 +237,30 @@ namespace CrusaderBlade.CBModule
                 },
                 SceneLevels = sceneLevels,
                 TimeOfDay = timeOfDay
-            }, (InitializeMissionBehaviorsDelegate)(missionController => (IEnumerable<MissionBehavior>)new MissionBehavior[]{
-                (MissionBehavior) new MissionAgentSpawnLogic(troopSuppliers, playerSide, false),
-                (MissionBehavior) new CustomBattleAgentLogic(),
-                (MissionBehavior) new CustomBattleMissionSpawnHandler(isPlayerAttacker ? enemyParty : playerParty, isPlayerAttacker ? playerParty : enemyParty),
-                (MissionBehavior) new MissionOptionsComponent(),
-                (MissionBehavior) new BattleEndLogic(),
-                (MissionBehavior) new MissionCombatantsLogic((IEnumerable<IBattleCombatant>) null, (IBattleCombatant) playerParty,isPlayerAttacker ? (IBattleCombatant) enemyParty : (IBattleCombatant) playerParty, isPlayerAttacker ? (IBattleCombatant) playerParty : (IBattleCombatant) enemyParty, Mission.MissionTeamAITypeEnum.FieldBattle, isPlayerSergeant),
-                (MissionBehavior) new BattleObserverMissionLogic(),
-                (MissionBehavior) new AgentHumanAILogic(),
-                (MissionBehavior) new AgentVictoryLogic(),
-                (MissionBehavior) new MissionAgentPanicHandler(),
-                (MissionBehavior) new BattleMissionAgentInteractionLogic(),
-                (MissionBehavior) new AgentMoraleInteractionLogic(),
-                (MissionBehavior) new AssignPlayerRoleInTeamMissionController(true, false, false, isPlayerSergeant ? Enumerable.ToList<string>(Enumerable.Repeat<string>(playerCharacter.StringId, 1)) : new List<string>(), FormationClass.NumberOfRegularFormations),
-                (MissionBehavior) new CreateBodyguardMissionBehavior(isPlayerAttacker ? playerCharacter.GetName() : enemyCharacter.GetName(),isPlayerAttacker ? enemyCharacter.GetName() : playerCharacter.GetName(), (TextObject) null, (TextObject) null, true),
-                (MissionBehavior) new EquipmentControllerLeaveLogic(),
-                (MissionBehavior) new MissionHardBorderPlacer(),
-                (MissionBehavior) new MissionBoundaryPlacer(),
-                (MissionBehavior) new MissionBoundaryCrossingHandler(),
-                (MissionBehavior) new HighlightsController(),
-                (MissionBehavior) new BattleHighlightsController(),
-                (MissionBehavior) new DeploymentMissionController(isPlayerAttacker),
-                (MissionBehavior) new BattleDeploymentHandler(isPlayerAttacker)
-            }), true, true);
+            }, missionController => new MissionBehavior[]{
+                new MissionAgentSpawnLogic(troopSuppliers, playerSide, false),
+                new CustomBattleAgentLogic(),
+                new CustomBattleMissionSpawnHandler(isPlayerAttacker ? enemyParty : playerParty, isPlayerAttacker ? playerParty : enemyParty),
+                new MissionOptionsComponent(),
+                new BattleEndLogic(),
+                new MissionCombatantsLogic(null, playerParty,isPlayerAttacker ? enemyParty : playerParty, isPlayerAttacker ? playerParty : enemyParty, Mission.MissionTeamAITypeEnum.FieldBattle, isPlayerSergeant),
+                new BattleObserverMissionLogic(),
+                new AgentHumanAILogic(),
+                new AgentVictoryLogic(),
+                new MissionAgentPanicHandler(),
+                new BattleMissionAgentInteractionLogic(),
+                new AgentMoraleInteractionLogic(),
+                new AssignPlayerRoleInTeamMissionController(true, false, false, isPlayerSergeant ? Enumerable.Repeat(playerCharacter.StringId, 1).ToList() : new List<string>(), FormationClass.NumberOfRegularFormations),
+                new CreateBodyguardMissionBehavior(isPlayerAttacker ? playerCharacter.GetName() : enemyCharacter.GetName(),isPlayerAttacker ? enemyCharacter.GetName() : playerCharacter.GetName(), null, null, true),
+                new EquipmentControllerLeaveLogic(),
+                new MissionHardBorderPlacer(),
+                new MissionBoundaryPlacer(),
+                new MissionBoundaryCrossingHandler(),
+                new HighlightsController(),
+                new BattleHighlightsController(),
+                new DeploymentMissionController(isPlayerAttacker),
+                new BattleDeploymentHandler(isPlayerAttacker)
+            }, true, true);
         }
 
         #endregion MissionHandler
