@@ -226,13 +226,12 @@ namespace CrusaderBlade.CBModule.CBData
 
                             NativeMethods.WriteReadMem(CBManager.ckProcID, regimentTableSt.RegimentAdressInAllTable + 0x40, allCount, true, 4);
 
-                            ulong regimenPtr = 0;
-                            regimenPtr = NativeMethods.WriteReadMem(CBManager.ckProcID, regimentTableSt.RegimentAdressInAllTable + 0x20, 0, false, 8);
+                            ulong regimenPtr = NativeMethods.WriteReadMem(CBManager.ckProcID, regimentTableSt.RegimentAdressInAllTable + 0x20, 0, false, 8);
                             // A regiment whose pointer at +0x20 is null has no chunk to update.
                             if (regimenPtr != 0)
                             {
-                                ulong regimentChunkPtr1 = NativeMethods.WriteReadMem(CBManager.ckProcID, regimenPtr + 0x8, 0, false, 8);
-                                NativeMethods.SetRegimentChunkCount(CBManager.ckProcID, regimentChunkPtr1, allCount);
+                                ulong regimentChunkPtr = NativeMethods.WriteReadMem(CBManager.ckProcID, regimenPtr + 0x8, 0, false, 8);
+                                NativeMethods.SetRegimentChunkCount(CBManager.ckProcID, regimentChunkPtr, allCount);
                             }
 
                         }
@@ -488,13 +487,13 @@ namespace CrusaderBlade.CBModule.CBData
         {
             ChampionTable.ChampionTableSt champion = new ChampionTable.ChampionTableSt()
             {
-                Id = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, (ulong)(adress + 0x18), 0, false, 4),
-                Name = ResultTable.ReadStringMem(CBManager.ckProcID, (ulong)(adress + 0x20)),
-                Prowess = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, (ulong)(adress + 0x8B), 0, false, 1)
+                Id = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, adress + 0x18, 0, false, 4),
+                Name = ResultTable.ReadStringMem(CBManager.ckProcID, adress + 0x20),
+                Prowess = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, adress + 0x8B, 0, false, 1)
             };
           
-            uint cultureAddress = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, (ulong)(adress + 0x78), 0, false, 4);
-            champion.Culture = ChampionTable.GetBasicCulture(cultureAddress);
+            uint cultureId = (uint)NativeMethods.WriteReadMem(CBManager.ckProcID, adress + 0x78, 0, false, 4);
+            champion.Culture = ChampionTable.GetBasicCulture(cultureId);
 
             return champion;
         }
