@@ -109,26 +109,26 @@ namespace CrusaderBlade
                     // The value is the text between the first '[' and the first ']'. For "language
                     // = [de]", '[' is at 11 and ']' at 14. Cutting from 14 leaves "language =
                     // [de", and removing the first 12 characters leaves "de".
-                    int startIndex2 = text.IndexOf("[", StringComparison.Ordinal);
-                    int startIndex3 = text.IndexOf("]", StringComparison.Ordinal);
+                    int openBracket = text.IndexOf("[", StringComparison.Ordinal);
+                    int closeBracket = text.IndexOf("]", StringComparison.Ordinal);
                     // Keys are matched by substring in this order, so a line goes to the first key
                     // it contains anywhere, including inside the brackets.
                     if (text.Contains("ck3path"))
                     {
-                        text = text.Remove(startIndex3, text.Length - startIndex3);
-                        text = text.Remove(0, startIndex2 + 1);
+                        text = text.Remove(closeBracket, text.Length - closeBracket);
+                        text = text.Remove(0, openBracket + 1);
                         ck3TextBox.Text = text.Trim();
                     }
                     else if (text.Contains("mb2path"))
                     {
-                        text = text.Remove(startIndex3, text.Length - startIndex3);
-                        text = text.Remove(0, startIndex2 + 1);
+                        text = text.Remove(closeBracket, text.Length - closeBracket);
+                        text = text.Remove(0, openBracket + 1);
                         mb2TextBox.Text = text.Trim();
                     }
                     else if (text.Contains("language"))
                     {
-                        text = text.Remove(startIndex3, text.Length - startIndex3);
-                        text = text.Remove(0, startIndex2 + 1);
+                        text = text.Remove(closeBracket, text.Length - closeBracket);
+                        text = text.Remove(0, openBracket + 1);
                         if (!String.IsNullOrEmpty(text))
                         {
                             // The stored language is the x:Name of one of the ComboBox's
@@ -147,27 +147,27 @@ namespace CrusaderBlade
                     }
                     else if (text.Contains("maxBattleSize"))
                     {
-                        text = text.Remove(startIndex3, text.Length - startIndex3);
-                        text = text.Remove(0, startIndex2 + 1);
+                        text = text.Remove(closeBracket, text.Length - closeBracket);
+                        text = text.Remove(0, openBracket + 1);
                         // The slider coerces values outside 100..1000 to the nearest bound.
                         maxBattleSizeSlider.Value = int.Parse(text, CultureInfo.InvariantCulture);
                     }
                     else if (text.Contains("bbOffset"))
                     {
-                        text = text.Remove(startIndex3, text.Length - startIndex3);
-                        text = text.Remove(0, startIndex2 + 1);
+                        text = text.Remove(closeBracket, text.Length - closeBracket);
+                        text = text.Remove(0, openBracket + 1);
                         bbOffset = int.Parse(text, CultureInfo.InvariantCulture);
                     }
                     else if (text.Contains("sbOffset"))
                     {
-                        text = text.Remove(startIndex3, text.Length - startIndex3);
-                        text = text.Remove(0, startIndex2 + 1);
+                        text = text.Remove(closeBracket, text.Length - closeBracket);
+                        text = text.Remove(0, openBracket + 1);
                         sbOffset = int.Parse(text, CultureInfo.InvariantCulture);
                     }
                     else if (text.Contains("useSteamCkLauncher"))
                     {
-                        text = text.Remove(startIndex3, text.Length - startIndex3);
-                        text = text.Remove(0, startIndex2 + 1);
+                        text = text.Remove(closeBracket, text.Length - closeBracket);
+                        text = text.Remove(0, openBracket + 1);
                         // Only the exact text "True" checks the box. A null IsChecked is saved as
                         // "", which reads back as unchecked.
                         if (text == "True")
@@ -181,8 +181,8 @@ namespace CrusaderBlade
                     }
                     else if (text.Contains("useMbLauncher"))
                     {
-                        text = text.Remove(startIndex3, text.Length - startIndex3);
-                        text = text.Remove(0, startIndex2 + 1);
+                        text = text.Remove(closeBracket, text.Length - closeBracket);
+                        text = text.Remove(0, openBracket + 1);
                         if (text == "True")
                         {
                             useMbLauncher.IsChecked = true;
@@ -194,16 +194,16 @@ namespace CrusaderBlade
                     }
                     else if (text.Contains("dyingChance"))
                     {
-                        text = text.Remove(startIndex3, text.Length - startIndex3);
-                        text = text.Remove(0, startIndex2 + 1);
+                        text = text.Remove(closeBracket, text.Length - closeBracket);
+                        text = text.Remove(0, openBracket + 1);
                         if (!String.IsNullOrEmpty(text))
                         {
                             // The stored chance has no prefix, so "40" is looked up as the
                             // TextBlock "dc40".
-                            var langTextBock = this.FindName("dc" + text) as TextBlock;
+                            var chanceTextBlock = this.FindName("dc" + text) as TextBlock;
                             try
                             {
-                                dyingChance.SelectedItem = langTextBock;
+                                dyingChance.SelectedItem = chanceTextBlock;
                             }
                             catch
                             {
@@ -409,16 +409,16 @@ namespace CrusaderBlade
         {
             // While a start is in progress the button holds a ProgressBar and is disabled. A click
             // therefore only sees the strings "PLAY" or "STOP" set by ChangePlayButton.
-            string isTester = (string)(sender as Button).Content;
-            if (isTester == "PLAY")
+            string content = (string)(sender as Button).Content;
+            if (content == "PLAY")
             {
-                bool file1Exist = File.Exists(ck3TextBox.Text.Trim());
-                bool file2Exist = File.Exists(mb2TextBox.Text.Trim());
-                if (!file1Exist || !file2Exist)
+                bool ck3Exists = File.Exists(ck3TextBox.Text.Trim());
+                bool mb2Exists = File.Exists(mb2TextBox.Text.Trim());
+                if (!ck3Exists || !mb2Exists)
                 {
                     TextBlock checkExeText = this.FindName("CheckExeText") as TextBlock;
                     // When both files are missing, only the ck3.exe message is shown.
-                    if (!file1Exist)
+                    if (!ck3Exists)
                     {
                         checkExeText.Text = "File ck3.exe not found";
                     }
@@ -492,10 +492,9 @@ namespace CrusaderBlade
             starterDomain.SetData("status", 1);
             starterDomain.SetData("ckHooked", false);
             starterDomain.SetData("tickThreadId", 0u);
-            Type typeFromHandle = typeof(CrusaderBlade.CBModule.Starter);
             // This loads the launcher's own assembly file into the new domain and creates Starter
             // there.
-            CrusaderBlade.CBModule.Starter starter = starterDomain.CreateInstanceFromAndUnwrap(base.GetType().Assembly.Location, typeFromHandle.FullName) as CrusaderBlade.CBModule.Starter;
+            Starter starter = starterDomain.CreateInstanceFromAndUnwrap(GetType().Assembly.Location, typeof(Starter).FullName) as Starter;
 
             TextBlock lang = (TextBlock)languageBox.SelectedItem;
             string language = "";
