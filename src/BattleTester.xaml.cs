@@ -328,17 +328,16 @@ namespace CrusaderBlade
             CountTable CTStruct;
             string message;
             List<CountTable> CTTable;
-            var dataGrid1 = new DataGrid();
-            var dataGrid2 = new DataGrid();
+            DataGrid dataGrid1;
+            DataGrid dataGrid2;
             TextBlock textBlock;
 
             for (int i = 0; i < bTD.battleTableData.AttackWarriors.list.Count; i++)
             {
 
-                TextBlock textBlockSpace = new TextBlock();
+                textBlock = new TextBlock();
                 // The index shown is 1-based.
-                textBlockSpace.Text = $"{i+1} - {bTD.battleTableData.AttackWarriors.list[i].Name} !!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!";
-                textBlock = textBlockSpace;
+                textBlock.Text = $"{i+1} - {bTD.battleTableData.AttackWarriors.list[i].Name} !!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!";
                 attackData.AddChild(textBlock);
 
                 WTStruct = new WT 
