@@ -68,26 +68,26 @@ namespace CrusaderBlade.CBModule
             attacker.Side = BattleSideEnum.Attacker;
             defender.Side = BattleSideEnum.Defender;
 
-            BasicCharacterObject AtlStr = null;
-            BasicCharacterObject DefStr = null;
+            BasicCharacterObject attackCommander = null;
+            BasicCharacterObject defendCommander = null;
 
             // Every entry is added at its current count, including the commander entry itself. A
             // side with no commander entry is led by its first entry.
             foreach (CBWarriorTableSt item in battleTable.battleTableData.AttackWarriors.list)
             {
                 attacker.AddCharacter(item.CharacterObject, item.MbCount.CurrentCount);
-                if (item.ResultTable.TypeArmy == (uint)ResultTable.RT.commander || AtlStr == null)
+                if (item.ResultTable.TypeArmy == (uint)ResultTable.RT.commander || attackCommander == null)
                 {
-                    AtlStr = item.CharacterObject;
+                    attackCommander = item.CharacterObject;
                 }
             }
 
             foreach (CBWarriorTableSt item in battleTable.battleTableData.DefendWarriors.list)
             {
                 defender.AddCharacter(item.CharacterObject, item.MbCount.CurrentCount);
-                if (item.ResultTable.TypeArmy == (uint)ResultTable.RT.commander || DefStr == null)
+                if (item.ResultTable.TypeArmy == (uint)ResultTable.RT.commander || defendCommander == null)
                 {
-                    DefStr = item.CharacterObject;
+                    defendCommander = item.CharacterObject;
                 }
             }
 
@@ -99,16 +99,16 @@ namespace CrusaderBlade.CBModule
             // The mission setup later calls GetName on both characters.
             if (battleTable.battleTableData.IsPlayerAttacker)
             {
-                playerCharacter = AtlStr;
+                playerCharacter = attackCommander;
                 playerParty = attacker;
-                enemyCharacter = DefStr;
+                enemyCharacter = defendCommander;
                 enemyParty = defender;
             }
             else
             {
-                playerCharacter = DefStr;
+                playerCharacter = defendCommander;
                 playerParty = defender;
-                enemyCharacter = AtlStr;
+                enemyCharacter = attackCommander;
                 enemyParty = attacker;
             }
 
